@@ -56,7 +56,7 @@ public class DinamiteSrc : MonoBehaviour
 				}
 
 				// Dead enemies are skipped so they take no further damage and no bar update.
-				if (a.gameObject.tag == "Inimigo" && a.gameObject.GetComponent<InimigoSrc>().state != InimigoSrc.States.DEAD)
+				if (a.gameObject.tag == "Inimigo" && a.gameObject.GetComponent<InimigoSrc>().state != InimigoSrc.TState.DIE)
 				{
 					a.gameObject.tag = "Untagged";
 					objs.Add(a.gameObject);

@@ -220,15 +220,15 @@ public class EspecialSrc : MonoBehaviour
 
 
 
-        // Only ALIVE regular enemies are hidden here. Desfocar later restores the same ALIVE set
-        // and sends every other one to Die.
+        // Only regular enemies not yet engaged (state NONE) are hidden here. Desfocar later
+        // restores the same NONE set and sends every other one to Die.
         GameObject[] inis = GameObject.FindGameObjectsWithTag("Inimigo");
 
         foreach (GameObject sld in inis)
 
         {
 
-            if (sld.GetComponent<InimigoSrc>().state == InimigoSrc.TState.ALIVE)
+            if (sld.GetComponent<InimigoSrc>().state == InimigoSrc.TState.NONE)
 
             {
 
@@ -323,7 +323,7 @@ public class EspecialSrc : MonoBehaviour
 
         {
 
-            if (cav.GetComponent<CavaleiroSrc>() && cav.GetComponent<CavaleiroSrc>().state == CavaleiroSrc.TState.NONE)
+            if (cav.GetComponent<CavaleiroSrc>() && cav.GetComponent<CavaleiroSrc>().state == PersonagemSrc.TState.NONE)
 
             {
 
@@ -331,7 +331,7 @@ public class EspecialSrc : MonoBehaviour
 
             }
 
-            if (cav.GetComponent<VoadorSrc>() && cav.GetComponent<VoadorSrc>().state == VoadorSrc.TState.NONE)
+            if (cav.GetComponent<VoadorSrc>() && cav.GetComponent<VoadorSrc>().state == PersonagemSrc.TState.NONE)
 
             {
 
@@ -891,15 +891,15 @@ public class EspecialSrc : MonoBehaviour
 
 
 
-        // Regular enemies that stopped being ALIVE while hidden are killed with credit to the
-        // triggering player. The survivors are shown again.
+        // Regular enemies already engaged (state other than NONE) are killed with credit to the
+        // triggering player. The ones not yet engaged are shown again.
         GameObject[] inis = GameObject.FindGameObjectsWithTag("Inimigo");
 
         foreach (GameObject sld in inis)
 
         {
 
-            if (sld.GetComponent<InimigoSrc>().state == InimigoSrc.TState.ALIVE)
+            if (sld.GetComponent<InimigoSrc>().state == InimigoSrc.TState.NONE)
 
             {
 
@@ -1003,7 +1003,7 @@ public class EspecialSrc : MonoBehaviour
 
             }
 
-            if (cav.GetComponent<VoadorSrc>() && cav.GetComponent<VoadorSrc>().state == VoadorSrc.TState.NONE)
+            if (cav.GetComponent<VoadorSrc>() && cav.GetComponent<VoadorSrc>().state == PersonagemSrc.TState.NONE)
 
             {
 
@@ -1579,7 +1579,7 @@ public class EspecialSrc : MonoBehaviour
                     // State is set to NONE to stop the boss logic, and estate is what restores it
                     // later. Because of this, the NONE checks in Especial also match units frozen
                     // here.
-                    mst.GetComponent<CavaleiroSrc>().state = CavaleiroSrc.TState.NONE;
+                    mst.GetComponent<CavaleiroSrc>().state = PersonagemSrc.TState.NONE;
 
                     // bk_speed_mst is a single field shared across every boss and advanced enemy.
                     // Each freeze overwrites it, so on release all of them get the speed of the
@@ -1897,7 +1897,7 @@ public class EspecialSrc : MonoBehaviour
 
                     game.hud.GetComponent<HudSrc>().hudmst.SetActive(false);
 
-                    mst.GetComponent<VoadorSrc>().state = VoadorSrc.TState.NONE;
+                    mst.GetComponent<VoadorSrc>().state = PersonagemSrc.TState.NONE;
 
                     bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
 
@@ -2028,7 +2028,7 @@ public class EspecialSrc : MonoBehaviour
 
                 {
 
-                    mst.GetComponent<CavaleiroSrc>().state = CavaleiroSrc.TState.NONE;
+                    mst.GetComponent<CavaleiroSrc>().state = PersonagemSrc.TState.NONE;
 
                     bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
 
@@ -2306,7 +2306,7 @@ public class EspecialSrc : MonoBehaviour
 
                 {
 
-                    mst.GetComponent<VoadorSrc>().state = VoadorSrc.TState.NONE;
+                    mst.GetComponent<VoadorSrc>().state = PersonagemSrc.TState.NONE;
 
                     bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
 

@@ -29,7 +29,7 @@ public class ExplosivoSrc : MonoBehaviour {
         		objs.Add(col.gameObject);
         		col.gameObject.GetComponent<PlayerSrc>().Danos(this.gameObject);
         	}
-        	if(col.gameObject.tag == "Inimigo" && col.gameObject.GetComponent<InimigoSrc>().state != States.Spawn) {
+        	if(col.gameObject.tag == "Inimigo" && col.gameObject.GetComponent<InimigoSrc>().state != InimigoSrc.TState.NONE) {
         		objs.Add(col.gameObject);
                 col.gameObject.GetComponent<InimigoSrc>().Danos(this.gameObject, string.Empty);
                 col.GetComponent<InimigoSrc>().audioset.GetComponents<AudioSource>()[1].PlayDelayed(0.2f);

@@ -140,7 +140,7 @@ public class ForteA_Src : MonoBehaviour
                 col.GetComponent<PlayerSrc>().Danos(this.gameObject);
             }
             // Enemies already staggered are not hit again.
-            if (col.gameObject.tag == "Inimigo" && col.gameObject.GetComponent<InimigoSrc>().state != InimigoSrc.State.Staggered)
+            if (col.gameObject.tag == "Inimigo" && col.gameObject.GetComponent<InimigoSrc>().state != InimigoSrc.TState.DIZZY)
             {
                 col.gameObject.GetComponent<InimigoSrc>().Danos(this.gameObject, string.Empty);
             }

@@ -7,6 +7,7 @@ public class PersonagemSrc : MonoBehaviour {
 	public PersonagemSrc.TState state;
 
 	public enum TTipos { PLAYER, INI_A, INI_B, INI_C, INI_D, MST_A };
+	public enum TArmas { Hands, Foots, Knife, Bottle, Saber, Wood, Axe, Fork, Shovel, Pick, Pistol, Rifle, Shotgun, Trap, Dynamite, Special, Explosive, Wolf, Snake, Bat, Buffalo };
 	/// <summary>
 	/// VoadorSrc also uses this enum for its state machine.
 	/// </summary>

@@ -1,0 +1,3 @@
+// inimigo melhor preparado - domador
+public class DomadorSrc : InimigoAdvSrc {
+}

@@ -1,0 +1,3 @@
+// inimigo melhor preparado - faquista
+public class FaquistaSrc : InimigoAdvSrc {
+}

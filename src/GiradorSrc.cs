@@ -1,0 +1,3 @@
+// inimigo melhor preparado - girador
+public class GiradorSrc : InimigoAdvSrc {
+}

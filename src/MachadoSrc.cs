@@ -1,0 +1,3 @@
+// inimigo melhor preparado - de machado
+public class MachadoSrc : InimigoAdvSrc {
+}

@@ -1,0 +1,3 @@
+// inimigo melhor preparado - protegido
+public class ProtegidoSrc : InimigoAdvSrc {
+}

@@ -1,0 +1,3 @@
+// inimigo melhor preparado - sumidor
+public class SumidorSrc : InimigoAdvSrc {
+}
