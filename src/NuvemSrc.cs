@@ -18,6 +18,7 @@ public class NuvemSrc : MonoBehaviour {
 			this.transform.localScale = this.transform.localScale * scl;
 			this.transform.position = this.transform.position + new Vector3(0.0f, Random.Range(0.0f, 1.0f), 0.0f);
 			InvokeRepeating("Check", 2.0f, 1.0f);
+			StartCoroutine(Mover());
 		} 
 	}
 
@@ -37,8 +38,7 @@ public class NuvemSrc : MonoBehaviour {
 	}
 
 	private void Check() {
-		// Clones are marked for removal after drifting 10 units, which at 0.1 per second takes
-		// about 100 seconds.
+		// Clones are marked for removal after drifting 10 units; Mover then removes them.
 		if((this.transform.position - orig).magnitude > 10.0f) {
 			destroi = true;
 		}
