@@ -118,7 +118,7 @@ public class SceneryTests : SceneTest
 		Assert.Null(first.transform.parent);
 		Assert.True(first.GetComponent<Renderer>().enabled);
 		Host.Run(2f);
-		var second = Assert.Single(Clones().Where(c => c != first));
+		var second = Assert.Single(Clones(), c => c != first);
 		Assert.NotEqual(first.transform.localScale, second.transform.localScale);
 		// Over the same second each drifts -x at its own speed.
 		float a0 = first.transform.position.x, b0 = second.transform.position.x;
@@ -132,6 +132,175 @@ public class SceneryTests : SceneTest
 		Assert.False(first);
 		Assert.InRange(Vector3.Distance(start, last), 10f, 11f);
 		Assert.True(Clones().Count < 20);                      // clones no longer pile up
+		Assert.Empty(Host.Errors);
+	}
+
+	// ---- windmill, lightning, fire ----
+
+	[Fact]
+	public void WindmillBladesTurn28DegreesASecond()
+	{
+		var blades = Make("Helice");
+		blades.AddComponent<CataventoSrc>();
+		Host.Run(1f);
+		Assert.True(Near(blades.transform.rotation.eulerAngles.z, 28f, 0.1f));
+		Host.Run(2f);
+		Assert.True(Near(blades.transform.rotation.eulerAngles.z, 84f, 0.1f));
+	}
+
+	[Fact]
+	public void LightningLightsForAMomentThunderFollowsAndTheNextBoltComes6To15SecondsLater()
+	{
+		var rain = Make("Rain");
+		var light = rain.AddComponent<Light>();
+		light.enabled = false;
+		var thunder = Sound(rain);
+		rain.AddComponent<RainSrc>();
+
+		var bolts = new List<float>();
+		void Until(float t, bool toBolt = false)
+		{
+			for (bool was = light.enabled; Time.time < t - 1e-4f && !(toBolt && light.enabled); was = light.enabled)
+			{
+				Host.Step();
+				if (light.enabled && !was) bolts.Add(Time.time);
+			}
+		}
+		Until(20f, true);
+		float bolt = Assert.Single(bolts);
+		Assert.InRange(bolt, 6f, 15.02f);
+		Assert.False(thunder.isPlaying);
+		Until(bolt + 0.12f);
+		Assert.True(light.enabled);
+		Assert.False(thunder.isPlaying);
+		Until(bolt + 0.16f);
+		Assert.False(light.enabled);
+		Until(bolt + 0.32f);
+		Assert.True(thunder.isPlaying);
+		Until(120f);
+		Assert.True(bolts.Count >= 8);
+		for (int i = 1; i < bolts.Count; i++) Assert.InRange(bolts[i] - bolts[i - 1], 6f, 15.02f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void FireLightFlickersAroundItsStartingIntensity()
+	{
+		var fire = Make("Fogo");
+		var light = fire.AddComponent<Light>();
+		light.intensity = 4;
+		fire.AddComponent<FogoSrc>();
+		var seen = new List<float>();
+		for (int i = 0; i < 50; i++) { Host.Step(); seen.Add(light.intensity); }
+		Assert.All(seen, v => Assert.InRange(v, 1f, 11f));
+		Assert.True(seen.Distinct().Count() > 45);
+		Assert.True(seen.Max() - seen.Min() > 5);
+	}
+
+	// ---- farm animals ----
+
+	[Fact]
+	public void ChickenWandersNearItsStartRunsAndIdlesAndCluckesOnlyWhileSeen()
+	{
+		var cam = Cam();
+		var hen = Make("Galinha");
+		hen.transform.position = new Vector3(1, 0, 2);
+		var anim = hen.AddComponent<Animation>();
+		Make("chicken", hen).AddComponent<SkinnedMeshRenderer>();
+		var clucks = new[] { Sound(hen), Sound(hen) };
+		hen.AddComponent<GalinhaSrc>().dist = 3;
+
+		bool ran = false, idled = false;
+		int played = 0;
+		float far = 0;
+		void Watch(float seconds)
+		{
+			for (float end = Time.time + seconds; Time.time < end;)
+			{
+				bool before = clucks.Any(c => c.isPlaying);
+				Host.Step();
+				if (!before && clucks.Any(c => c.isPlaying)) played++;
+				ran |= anim.IsPlaying("Chicken_run");
+				idled |= anim.IsPlaying("Chicken_idle");
+				Vector3 d = hen.transform.position - new Vector3(1, 0, 2);
+				far = System.Math.Max(far, System.Math.Max(System.Math.Abs(d.x), System.Math.Abs(d.z)));
+			}
+		}
+		Watch(30);
+		Assert.True(ran && idled);
+		Assert.InRange(far, 1f, 3.02f);
+		Assert.Equal(0f, hen.transform.position.y);
+		Assert.True(played >= 3);
+
+		cam.transform.rotation = Quaternion.Euler(0, 180, 0);   // the chicken is out of view
+		Host.Run(1f);
+		played = 0;
+		Watch(30);
+		Assert.Equal(0, played);
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>An animal under its container, with the parts a scene gives it; its Start has run.</summary>
+	static T Animal<T>(string name, out GameObject box, out NavMeshAgent nav, out Animation anim) where T : MonoBehaviour
+	{
+		box = Make(name + "s");
+		var a = Make(name, box);
+		anim = a.AddComponent<Animation>();
+		nav = a.AddComponent<NavMeshAgent>();
+		nav.speed = 2; nav.stoppingDistance = 0.5f;
+		Sound(a);
+		var src = a.AddComponent<T>();
+		Host.Step();
+		return src;
+	}
+
+	[Fact]
+	public void WokenSheepWalksToItsPointAndItsContainerGoesOnArrivalNotBefore()
+	{
+		var sheep = Animal<OvelhaSrc>("Ovelha", out var box, out var nav, out var anim);
+		sheep.ponto = At("Ponto", 8);
+		sheep.Activate();
+		Assert.True(anim.IsPlaying("sheep_walk"));
+		Assert.Equal(1.5f, anim["sheep_walk"].speed);
+
+		Host.Run(2.1f);
+		Assert.True(box);
+		Assert.True(Near(sheep.transform.position.x, 4.2f, 0.05f));
+		Assert.True(sheep.GetComponent<AudioSource>().isPlaying);       // bleats from 2 s on
+		Vector3 last = sheep.transform.position;
+		while (box && Time.time < 10) { last = sheep.transform.position; Host.Step(); }
+		Assert.False(box);
+		Assert.InRange(Time.time, 3.75f, 3.85f);                          // 7.5 units at 2 a second
+		Assert.InRange(8 - last.x, 0.5f, 0.6f);                           // the frame before, not yet there
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void WokenPigRunsToItsPointIdlesThereAndGoesOnceOffScreen()
+	{
+		var cam = Cam();
+		var pig = Animal<PorcoSrc>("Porco", out var box, out var nav, out var anim);
+		pig.render = Make("Pig_Mesh", pig.gameObject).AddComponent<SkinnedMeshRenderer>();
+		var point = At("Ponto", 4);
+		point.transform.rotation = Quaternion.Euler(0, 90, 0);
+		pig.ponto = point;
+		pig.Activate();
+		Assert.True(anim.IsPlaying("Pig_001_Run"));
+
+		Host.Run(2.5f);
+		Assert.True(box);
+		Assert.True(anim.IsPlaying("Pig_001_Idle"));
+		Assert.Equal(point.transform.position, pig.transform.position);
+		Assert.True(Near(pig.transform.rotation.eulerAngles.y, 90f, 0.01f));
+		Assert.False(nav.enabled);
+		Host.Run(2f);
+		Assert.True(box);                                                 // still seen: it stays
+
+		cam.transform.position = new Vector3(40, 1, -10);
+		Host.Run(0.08f);
+		Assert.True(box);
+		Host.Run(0.06f);
+		Assert.False(box);
 		Assert.Empty(Host.Errors);
 	}
 }
