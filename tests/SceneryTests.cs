@@ -101,7 +101,7 @@ public class SceneryTests : SceneTest
 		var sky = Make("Nuvens");
 		sky.transform.position = new Vector3(0, 8, 20);
 		var n = sky.AddComponent<NuvensSrc>();
-		n.Veloc = 2;
+		n.Veloc = 4;
 		GameObject Template(string name)
 		{
 			var t = Make(name, null, "Nuvem");
@@ -117,7 +117,7 @@ public class SceneryTests : SceneTest
 		var first = Assert.Single(Clones());
 		Assert.Null(first.transform.parent);
 		Assert.True(first.GetComponent<Renderer>().enabled);
-		Host.Run(2f);
+		Host.Run(4f);
 		var second = Assert.Single(Clones(), c => c != first);
 		Assert.NotEqual(first.transform.localScale, second.transform.localScale);
 		// Over the same second each drifts -x at its own speed.
@@ -131,7 +131,9 @@ public class SceneryTests : SceneTest
 		while (first && Host.Frame < 10000) { last = first.transform.position; Host.Step(); }
 		Assert.False(first);
 		Assert.InRange(Vector3.Distance(start, last), 10f, 11f);
-		Assert.True(Clones().Count < 20);                      // clones no longer pile up
+		Assert.True(Clones().Count < 10);                      // clones no longer pile up
+		Assert.True(n.nuvens1);                                // the templates stay, drifting at 0.45
+		Assert.True(Near(n.nuvens1.transform.position.x, -0.45f * Time.time, 0.01f));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -302,5 +304,72 @@ public class SceneryTests : SceneTest
 		Host.Run(0.06f);
 		Assert.False(box);
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void PigNeverSeenIsNotRemovedForBeingOffScreen()
+	{
+		var cam = Cam();
+		cam.transform.position = new Vector3(100, 1, -10);
+		var pig = Animal<PorcoSrc>("Porco", out var box, out _, out _);
+		pig.render = Make("Pig_Mesh", pig.gameObject).AddComponent<SkinnedMeshRenderer>();
+		pig.ponto = At("Ponto", 4);
+		pig.Activate();
+		Host.Run(5f);
+		Assert.True(box);
+		Assert.Equal(4f, pig.transform.position.x);
+		Assert.Empty(Host.Errors);
+	}
+
+	// ---- fades and blinkers ----
+
+	[Fact]
+	public void FadeOutClearsTheBlackScreenAndFadeInBringsItBack()
+	{
+		var screen = Make("Fade");
+		screen.SetActive(false);
+		var image = screen.AddComponent<Image>();
+		image.canvasRenderer.SetAlpha(0);
+		var fade = Cam().AddComponent<FadeSrc>();
+		fade.fd_screen = image;
+		Host.Step();
+		Assert.True(screen.activeSelf);
+		Assert.Equal(1f, image.canvasRenderer.GetAlpha());
+
+		fade.FadeOut();
+		Host.Run(1.5f);
+		Assert.Equal(0f, image.canvasRenderer.GetAlpha());
+		fade.FadeIn();
+		Host.Run(1.5f);
+		Assert.Equal(1f, image.canvasRenderer.GetAlpha());
+	}
+
+	[Fact]
+	public void BlinkerSwitchesItsObjectOffAndOnEveryHalfSecond()
+	{
+		var label = Make("Press");
+		label.AddComponent<PiscarSrc>();
+		var states = new List<bool>();
+		for (int i = 0; i < 8; i++) { Host.Run(0.25f); states.Add(label.activeSelf); }
+		Assert.Equal(new[] { true, false, false, true, true, false, false, true }, states);
+	}
+
+	[Fact]
+	public void ExpandGrowsItsObjectFromZeroToItsScaleEachTimeItIsEnabled()
+	{
+		var box = Make("Caixa");
+		box.transform.localScale = new Vector3(2, 1, 3);
+		box.AddComponent<ExpandSrc>();
+		Assert.Equal(Vector3.zero, box.transform.localScale);
+		Host.Run(0.2f);
+		Assert.InRange(box.transform.localScale.x, 0.5f, 1.5f);
+		Host.Run(3f);
+		Assert.True(Near(box.transform.localScale.x, 2f, 0.001f) && Near(box.transform.localScale.z, 3f, 0.001f));
+
+		box.SetActive(false);
+		box.SetActive(true);
+		Assert.Equal(Vector3.zero, box.transform.localScale);
+		Host.Run(3f);
+		Assert.True(Near(box.transform.localScale.x, 2f, 0.001f) && Near(box.transform.localScale.y, 1f, 0.001f));
 	}
 }
