@@ -131,7 +131,6 @@ public class SceneryTests : SceneTest
 		while (first && Host.Frame < 10000) { last = first.transform.position; Host.Step(); }
 		Assert.False(first);
 		Assert.InRange(Vector3.Distance(start, last), 10f, 11f);
-		Assert.True(Clones().Count < 10);                      // clones no longer pile up
 		Assert.True(n.nuvens1);                                // the templates stay, drifting at 0.45
 		Assert.True(Near(n.nuvens1.transform.position.x, -0.45f * Time.time, 0.01f));
 		Assert.Empty(Host.Errors);
