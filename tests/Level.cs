@@ -17,6 +17,7 @@ public class LevelScene
 	public GameObject Go;                      // the GO arrow: ImgGo, ImgSeta, AudioSource
 	public MestreSrc Mestre;                   // the boss object (inactive unless asked) and its inimigo
 	public GameObject Terrain, Blocks, Rbrn1, Rbrn2, Blacks;
+	public GameObject Starter;                 // tag "Starter": where entering enemies walk to
 	public GameObject Player1, Player2;        // the scene's two stand-by players (inactive until chosen)
 	public AudioMixer Mixer;
 
@@ -84,6 +85,7 @@ public static class Level
 		s.Rbrn1 = Root("Rbrn1"); s.Rbrn1.transform.position = new Vector3(1, 0, 0);
 		s.Rbrn2 = Root("Rbrn2"); s.Rbrn2.transform.position = new Vector3(1, 0, 0.5f);
 		s.Blacks = Root("Blacks", false);
+		s.Starter = Root("Starter", true, "Starter"); s.Starter.transform.position = new Vector3(3, 0, 0);
 
 		s.Music = Root("Music");
 		var music = s.Music.AddComponent<AudioSource>();
@@ -301,5 +303,55 @@ public static class Level
 		go.GetComponent<PlayerSrc>().id = id;
 		go.GetComponent<PlayerSrc>().health = 100;
 		return go;
+	}
+
+	/// <summary>
+	/// A regular enemy's prefab asset, as it holds InimigoSrc: the model child (active, with an
+	/// Animator, the mesh "&lt;model&gt;/&lt;model&gt;" with a two-slot renderer and "&lt;model&gt;/audios" with
+	/// 10 AudioSources), "charLow" with an Animator, an optional weapon (Knife, Wood, Pistol, ...)
+	/// in armados, the side markers, NavMeshAgent, kinematic Rigidbody, a trigger CapsuleCollider
+	/// and tag "Inimigo". fotos holds a sprite named as the model.
+	/// </summary>
+	public static GameObject EnemyPrefab(string model = "char01", string nome = "Bandit", string weapon = null)
+	{
+		var p = Host.Prefab("Inimigo");
+		p.tag = "Inimigo";
+		var m = Child(model, p);
+		var mesh = Child(model, m);
+		var audios = Child("audios", m);
+		Child("charLow", p);
+		var sides = new List<GameObject> { Child("Frt", p), Child("Trz", p), Child("Dir", p), Child("Esq", p) };
+		var armados = new List<GameObject>();
+		if (weapon != null) armados.Add(Child(weapon, m));
+		var src = p.AddComponent<InimigoSrc>();
+		src.nome = nome; src.tipo = PersonagemSrc.TTipos.INI_A;
+		src.models = new List<GameObject> { m };
+		src.armados = armados;
+		src.sides = sides;
+		src.fotos = new List<Sprite> { Resources.Load<Sprite>(model) };
+		src.cor = Resources.Load<Material>("Materials/Hit");
+		src.PtIni = Host.Prefab("PtIni");
+		src.tonto = Host.Prefab("Tonto");
+		src.dieEffect = Host.Prefab("DieEffect");
+		src.impact = Host.Prefab("Impact");
+		m.AddComponent<Animator>();
+		mesh.AddComponent<SkinnedMeshRenderer>().materials = new[] { Resources.Load<Material>("Materials/" + model), null };
+		for (int i = 0; i < 10; i++) audios.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sfx/Enemy" + i);
+		foreach (var w in armados) w.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sfx/" + weapon);
+		p.transform.Find("charLow").gameObject.AddComponent<Animator>();
+		p.AddComponent<NavMeshAgent>();
+		p.AddComponent<Rigidbody>().isKinematic = true;
+		p.AddComponent<CapsuleCollider>().isTrigger = true;
+		return p;
+	}
+
+	/// <summary>An enemy in the level (Build first): a copy of EnemyPrefab at pos, named and in wave orda.</summary>
+	public static InimigoSrc Enemy(Vector3 pos, int orda = 0, string name = "Inimigo", string model = "char01", string weapon = null)
+	{
+		var go = Object.Instantiate(EnemyPrefab(model, "Bandit", weapon), pos, Quaternion.identity);
+		go.name = name;
+		var src = go.GetComponent<InimigoSrc>();
+		src.orda = orda;
+		return src;
 	}
 }
