@@ -106,7 +106,7 @@ public class GameSrc : MonoBehaviour
 
         Application.runInBackground = true;
 
-        // Gameplay runs 10% faster than real time; Continue restores 1, not 1.1.
+        // Gameplay runs 10% faster than real time; Continue restores the same 1.1.
         Time.timeScale = 1.1f;
         if (PlayerPrefs.GetInt("OFF_SFX") == 1) { SoundSFX(false); } else { SoundSFX(true); }
 
@@ -257,7 +257,7 @@ public class GameSrc : MonoBehaviour
     public void Continue()
     {
 
-        Time.timeScale = 1;
+        Time.timeScale = 1.1f;
 
         // Resume settings are read from PlayerPrefs again, so they apply menu changes made while
         // paused.
@@ -298,9 +298,8 @@ public class GameSrc : MonoBehaviour
         if (value)
         {
 
-            // Turning music on does nothing when mestre is inactive, though turning it off does
-            // act.
-            if (mestre.activeSelf)
+            // Turning music on restores what turning it off silences, whether mestre is active or
+            // not.
             {
                 if (!mestre.GetComponent<MestreSrc>().inimigo.activeSelf)
                 {
@@ -405,7 +404,7 @@ public class GameSrc : MonoBehaviour
 
     public void Ordas()
     {
-
+        CheckOrdas();
     }
 
 }

@@ -106,6 +106,7 @@ public class MenuSrc : MonoBehaviour {
             if (level != "_") {
                 game.player1.GetComponent<PlayerSrc>().continues = PlayerPrefs.GetInt("P1_" + game.slot + "_" + level + "_CONTINUES");
                 game.player1.GetComponent<PlayerSrc>().lifes = PlayerPrefs.GetInt("P1_" + game.slot + "_" + level + "_LIFES");
+                game.player1.GetComponent<PlayerSrc>().especiais = PlayerPrefs.GetInt("P1_" + game.slot + "_" + level + "_SPECIALS");
                 game.player1.GetComponent<PlayerSrc>().pontos = PlayerPrefs.GetInt("P1_" + game.slot + "_" + level + "_POINTS");
             } else {
                 // stt_lifes and stt_continues stay on game as the reference values. The
@@ -116,7 +117,6 @@ public class MenuSrc : MonoBehaviour {
                 game.player1.GetComponent<PlayerSrc>().continues = game.stt_continues;
 
                 // On the first level, player 1 gets one special only in the boat or horse stages.
-                // Player 1's saved SPECIALS value is never read here, on either branch.
                 if (game.em_boat || game.em_horse) {
                     game.player1.GetComponent<PlayerSrc>().especiais = 1;
                 }
