@@ -18,12 +18,15 @@ public class LevelScene
 	public MestreSrc Mestre;                   // the boss object (inactive unless asked) and its inimigo
 	public GameObject Terrain, Blocks, Rbrn1, Rbrn2, Blacks;
 	public GameObject Starter;                 // tag "Starter": where entering enemies walk to
-	public GameObject Player1, Player2;        // the scene's two stand-by players (inactive until chosen)
+	// The scene's stand-by players "PlayerA"/"PlayerB" (inactive copies of the prefabs, ids 1/2):
+	// MenuSrc.Start puts clones of the saved characters in as game.player1 (and player2 with two players).
+	public GameObject Player1, Player2;
 	public AudioMixer Mixer;
 
 	/// <summary>The player the game runs now (after Start: a clone of the chosen prefab).</summary>
 	public GameObject P1 => Game.player1;
 	public PlayerSrc P1Src => Game.player1.GetComponent<PlayerSrc>();
+	/// <summary>Player 1's touch controls (after Start, controlx in a one-player game).</summary>
 	public TouchController Touch1 => Game.control1.GetComponent<TouchController>();
 }
 
