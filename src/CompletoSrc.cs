@@ -104,7 +104,7 @@ public class CompletoSrc : MonoBehaviour {
 	}
 
 	public IEnumerator Contagem(float vlr, GameObject mestre){
-		if(!gameObject.activeSelf){
+		if(!gameObject.activeSelf || game == null){
 		    yield return null;
 		}
 

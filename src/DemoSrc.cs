@@ -71,7 +71,7 @@ public class DemoSrc : MonoBehaviour
         {
             PlayerSrc p1 = game.player1.GetComponent<PlayerSrc>();
 
-            p1.CancelInvoke("Passos");
+            p1.CancelInvoke("PassosOn");
             p1.GetComponent<Animator>().SetBool("Forward", false);
             p1.GetComponent<Animator>().SetBool("Run", false);
             p1.GetComponent<Animator>().SetBool("Fire", false);
@@ -82,7 +82,7 @@ public class DemoSrc : MonoBehaviour
         {
             PlayerSrc p2 = game.player2.GetComponent<PlayerSrc>();
 
-            p2.CancelInvoke("Passos");
+            p2.CancelInvoke("PassosOn");
             p2.GetComponent<Animator>().SetBool("Forward", false);
             p2.GetComponent<Animator>().SetBool("Run", false);
             p2.GetComponent<Animator>().SetBool("Fire", false);

@@ -365,4 +365,160 @@ public class MenuTests : SceneTest
 		Assert.Equal("Menu", ActiveScene);
 		Assert.Empty(Host.Errors);
 	}
+
+	// ---- in a level: results and demo end ----
+
+	/// <summary>The results panel (inactive until the boss is beaten), a child for each field CompletoSrc reads.</summary>
+	static CompletoSrc ResultsPanel(LevelScene s)
+	{
+		var panel = Make("Completo");
+		panel.SetActive(false);
+		for (int i = 0; i < 4; i++) panel.AddComponent<AudioSource>();
+		var src = panel.AddComponent<CompletoSrc>();
+		foreach (var f in typeof(CompletoSrc).GetFields())
+		{
+			var go = Make(f.Name, panel);
+			f.SetValue(src, f.FieldType == typeof(GameObject) ? go
+				: f.FieldType == typeof(Text) ? go.AddComponent<Text>() : (object)go.AddComponent<Image>());
+		}
+		s.Game.completo = panel;
+		return src;
+	}
+
+	/// <summary>
+	/// A level whose boss ends it at once (direto): stats saved by Level_B, the players' scores set,
+	/// then the boss camera trigger fires and the tally runs to its end.
+	/// </summary>
+	static (LevelScene s, CompletoSrc done) FinishLevel(string scene, int players, float reward, params int[] scores)
+	{
+		SceneManager.LoadScene(scene);
+		Level.Save(slot: 1, players: players, char1: 2, char2: 3);
+		foreach (var p in new[] { "P1", "P2" })
+		{
+			PlayerPrefs.SetInt(p + "_1_B_POINTS", 2000);
+			PlayerPrefs.SetInt(p + "_1_B_CONTINUES", 1);
+			PlayerPrefs.SetInt(p + "_1_B_LIFES", 2);
+		}
+		var s = Level.Build(mestreActive: true);
+		s.Mestre.direto = s.Mestre.semMover = true;
+		s.Mestre.reward = reward;
+		var done = ResultsPanel(s);
+		for (int i = 0; i < 3; i++) Make("Mestre_" + i).transform.position = new Vector3(4, 0, i * 0.5f);
+		var trigger = Make("CamMestre");
+		trigger.AddComponent<BoxCollider>().isTrigger = true;
+		var cam = trigger.AddComponent<CamMoveSrc>();
+		cam.entities = new System.Collections.Generic.List<GameObject>();
+		trigger.SetActive(false);
+		Host.Run(3f);                           // READY, GO: stats loaded from Level_B
+		s.P1Src.pontos = scores[0];
+		if (players == 2) s.Game.player2.GetComponent<PlayerSrc>().pontos = scores[1];
+		s.CbCam.AddComponent<SphereCollider>();
+		s.CbCam.AddComponent<Rigidbody>();
+		trigger.transform.position = s.CbCam.transform.position;
+		trigger.SetActive(true);
+		Host.Run(16f);
+		return (s, done);
+	}
+
+	[Fact]
+	public void LevelCompleteTalliesSavesAndGoesOn()
+	{
+		var (_, done) = FinishLevel("Level_C", 1, 3000, 9000);
+
+		// This level earned 9000 + 3000 - 2000 = 10000: 3 continues by 3000, but only 2 fit under 3.
+		Assert.Equal(12000, PlayerPrefs.GetInt("P1_1_C_POINTS"));
+		Assert.Equal(3, PlayerPrefs.GetInt("P1_1_C_CONTINUES"));
+		Assert.Equal(2, PlayerPrefs.GetInt("P1_1_C_LIFES"));
+		Assert.Equal(2, PlayerPrefs.GetInt("P1_1_C_SPECIALS"));
+		Assert.Equal("Reward $ 3000", done.reward.text);
+		Assert.Equal("$ 12000", done.plrs1_pontos.text);
+		Assert.Equal("+2", done.plrs1_txcontsp.text);
+		Assert.True(done.plrs1.activeSelf && !done.plrs2.activeSelf);
+		Assert.True(done.btn.activeSelf);
+
+		done.BtnProxima();
+		Host.Run(1.1f);
+		Assert.Equal("Level_D", PlayerPrefs.GetString("LEVEL1"));
+		Assert.Equal("Loading", ActiveScene);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TwoPlayersShareTheRewardAndTheLastLevelEnds()
+	{
+		var (_, done) = FinishLevel("Level_I", 2, 3000, 5000, 4000);
+		Assert.Equal(6500, PlayerPrefs.GetInt("P1_1_I_POINTS"));
+		Assert.Equal(5500, PlayerPrefs.GetInt("P2_1_I_POINTS"));
+		Assert.Equal("$ 6500", done.pontos1.text);
+		Assert.Equal("$ 5500", done.pontos2.text);
+		Assert.Equal(3, PlayerPrefs.GetInt("PLAYER2_1"));
+		Assert.True(done.plrs2.activeSelf && !done.plrs1.activeSelf);
+
+		done.BtnProxima();
+		Host.Run(1.1f);
+		Assert.Equal("Level_J", PlayerPrefs.GetString("LEVEL1"));
+		Assert.Equal("Level_End", ActiveScene);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void DemoEndHidesThePlayThenFreezesAndBrowsesScreens()
+	{
+		SceneManager.LoadScene("Level_B");
+		Level.Save(slot: 1, players: 1, char1: 1);
+		var s = Level.Build();
+		var demo = Make("Demo");
+		demo.SetActive(false);
+		for (int i = 0; i < 4; i++) demo.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sfx/Demo" + i);
+		var src = demo.AddComponent<DemoSrc>();
+		src.url = "http://store.example/game";
+		src.more = Make("More", demo); src.more.SetActive(false);
+		src.slider = Make("Slider", demo); src.slider.SetActive(false);
+		src.imgbk = Make("ImgBk", demo); src.imgbk.SetActive(false);
+		src.title = Make("Title", demo).AddComponent<Text>();
+		src.screen = Make("Screen", demo).AddComponent<Button>();
+		src.screen.gameObject.AddComponent<Image>();
+		src.imgstart = Make("ImgStart", demo).AddComponent<Image>();
+		src.names = Enumerable.Range(0, 9).Select(i => "Screen " + i).ToList();
+		src.screens = Enumerable.Range(0, 9).Select(i => Resources.Load<Sprite>("Demo/" + i)).ToList();
+		src.points = Enumerable.Range(0, 9).Select(i => Make("Dot" + i, demo).AddComponent<Image>()).ToList();
+		var trigger = Make("DemoTrigger");
+		trigger.AddComponent<SphereCollider>().isTrigger = true;
+		trigger.AddComponent<DemoTriggerSrc>().demo = demo;
+		trigger.transform.position = new Vector3(50, 0, 0);
+		Host.Run(3.5f);
+
+		// The player walks right into the trigger.
+		var steps = s.P1.GetComponents<AudioSource>()[0];
+		trigger.transform.position = s.P1.transform.position + new Vector3(1.3f, 0, 0);
+		var stick = s.ControlX.GetComponent<TouchController>().GetStick(0);
+		stick.Press(new Vector2(1, 0));
+		for (int i = 0; i < 100 && !demo.activeSelf; i++) Host.Step();
+		Assert.True(demo.activeSelf);
+		Assert.True(s.P1.GetComponent<Animator>().GetBool("Forward"));
+		Host.Run(0.7f);
+		Assert.False(s.ControlX.activeSelf);
+		Assert.False(s.Hud.btnPause.activeSelf);
+		Assert.False(steps.isPlaying);
+		Host.Run(3f);
+		Assert.False(s.Menu.hudp1.activeSelf);
+		Assert.False(s.Hud.barra.activeSelf || s.Hud.clock.activeSelf);
+		Assert.True(src.imgbk.activeSelf && src.more.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+
+		src.Slider();
+		Assert.True(src.slider.activeSelf);
+		Assert.Equal("Screen 0", src.title.text);
+		src.Prior();
+		Assert.Equal("Screen 8", src.title.text);
+		Assert.Same(src.screens[8], src.screen.image.sprite);
+		Assert.Equal(Color.white, src.points[8].color);
+		Assert.Equal(Color.red, src.points[0].color);
+		src.Next();
+		src.Next();
+		Assert.Equal("Screen 1", src.title.text);
+		src.Store();
+		Assert.Equal("http://store.example/game", Host.OpenedURL);
+		Assert.Empty(Host.Errors);
+	}
 }
