@@ -74,13 +74,12 @@ public class CamMoveSrc : MonoBehaviour
             
             foreach (GameObject go in entities)
             {
-                // Activate runs before SetActive(true), so it is called while the animal may still
-                // be inactive.
+                // Woken first, so the animal has taken its agent and animation (Awake) before Activate.
+                go.SetActive(true);
                 if (go.GetComponent<PorcoSrc>())
                     go.GetComponent<PorcoSrc>().Activate();
                 if (go.GetComponent<OvelhaSrc>())
                     go.GetComponent<OvelhaSrc>().Activate();
-                go.SetActive(true);
             }
 
             // Any trigger whose object name contains "Mestre" also starts the MestreSrc

@@ -8,14 +8,14 @@ public class OvelhaSrc : MonoBehaviour
 	UnityEngine.AI.NavMeshAgent		nav;
 	bool					ok = false;
 
-	void Start()
+	void Awake()
 	{
 		anim = GetComponent<Animation>();
 		nav = GetComponent<UnityEngine.AI.NavMeshAgent>();
 	}
 
 	/// <summary>
-	/// ponto must be set before this is called; Start must also have run so nav is assigned.
+	/// ponto must be set before this is called; Awake must also have run so nav is assigned.
 	/// </summary>
 	public void Activate()
 	{

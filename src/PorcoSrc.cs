@@ -11,7 +11,7 @@ public class PorcoSrc : MonoBehaviour
 
 	public Renderer			render;
 
-	void Start()
+	void Awake()
 	{
 		anim = GetComponent<Animation>();
 		nav = GetComponent<UnityEngine.AI.NavMeshAgent>();
