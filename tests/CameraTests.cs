@@ -15,10 +15,10 @@ public class CameraTests : SceneTest
 	FollowTarget ftg;
 
 	/// <summary>A one-player level A whose CbCam carries the collider that reaches the camera triggers.</summary>
-	void Start1()
+	void Start1(bool mestre = false)
 	{
 		Level.Save();
-		s = Level.Build();
+		s = Level.Build(mestre);
 		s.CbCam.AddComponent<SphereCollider>().radius = 0.2f;
 		camSrc = s.Cam.GetComponent<CameraSrc>();
 		ftg = s.Cam.GetComponent<FollowTarget>();
@@ -53,6 +53,38 @@ public class CameraTests : SceneTest
 			p.position += new Vector3(Math.Sign(dx) * Math.Min(0.1f, Math.Abs(dx)), 0, 0);
 			Host.Step();
 		}
+	}
+
+	/// <summary>The four edge walls under Blocks, centred on CbCam: 4 to each side, 2 in depth.</summary>
+	BlocksSrc Walls()
+	{
+		var blocks = s.Blocks.GetComponent<BlocksSrc>();
+		blocks.offset = new Vector3(0, -1.5f, 3);
+		foreach (var (n, x, z) in new[] { ("block_left", -4, 0), ("block_right", 4, 0), ("block_up", 0, 2), ("block_down", 0, -2) })
+		{
+			var w = Level.Child(n, s.Blocks);
+			w.transform.localPosition = new Vector3(x, 0, z);
+			w.AddComponent<BoxCollider>().isTrigger = true;
+			w.AddComponent<BlockSrc>();
+		}
+		return blocks;
+	}
+
+	/// <summary>An animal waiting, inactive, under its container, with the point it walks to.</summary>
+	static T Animal<T>(string name, Vector3 pos, Vector3 ponto) where T : MonoBehaviour
+	{
+		var go = Level.Child(name, Make(name + "s"), false);
+		go.transform.position = pos;
+		go.AddComponent<Animation>();
+		go.AddComponent<NavMeshAgent>();
+		go.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sfx/" + name);
+		go.AddComponent<MeshRenderer>();
+		var a = go.AddComponent<T>();
+		var p = Make(name + "Ponto");
+		p.transform.position = ponto;
+		if (a is OvelhaSrc o) o.ponto = p;
+		if (a is PorcoSrc g) { g.ponto = p; g.render = go.GetComponent<Renderer>(); }
+		return a;
 	}
 
 	static void Near(Vector3 want, Vector3 got, float tol = 0.01f) => Assert.True((want - got).magnitude < tol, $"{got} is not near {want}");
@@ -112,6 +144,82 @@ public class CameraTests : SceneTest
 		ftg.Desfocar();
 		Host.Step();
 		Assert.True(close == null);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void EdgeWallsHoldAPressingPlayerAndLetTheDeadGo()
+	{
+		Start1();
+		var blocks = Walls();
+		Trigger<CamMoveSrc>("CamMove0", 1, camSrc.moves, m => { m.direcX = TDirecX.RIGHT; m.offsetZ = -3; });
+		Host.Run(2);
+		Near(new Vector3(1, 0, 0), s.Blocks.transform.position, 0.05f);
+
+		// Pressing the left wall: listed, counted by the camera, the follow locked.
+		Walk(-2.2f);
+		Assert.Contains(s.P1, blocks.objs);
+		Assert.Equal(1, camSrc.blocks);
+		Assert.True(ftg.locked);
+
+		// Leaving it: the camera and its walls move on with the player.
+		Walk(4);
+		Assert.Empty(blocks.objs);
+		Assert.Equal(0, camSrc.blocks);
+		Host.Run(3);
+		Near(Aim, s.Cam.transform.position);
+		Near(new Vector3(4, 0, 0), s.Blocks.transform.position, 0.05f);
+
+		// A player who dies against a wall is taken off the list.
+		Walk(0.8f);
+		Assert.Contains(s.P1, blocks.objs);
+		s.P1Src.Danos(Make("VoadorFall"));
+		Host.Run(0.5f);
+		Assert.Contains(s.P1, blocks.objs);
+		Host.Run(0.7f);
+		Assert.Empty(blocks.objs);
+		Assert.False(ftg.locked);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ReachingACamMoveTurnsTheCameraWakesAnimalsAndStartsTheBoss()
+	{
+		Start1(mestre: true);
+		var sheep = Animal<OvelhaSrc>("Ovelha", new Vector3(7, 0, 2), new Vector3(20, 0, 6));
+		var pig = Animal<PorcoSrc>("Porco", new Vector3(6, 0, 3), new Vector3(-10, 0, 3));
+		Trigger<CamMoveSrc>("CamMove0", 1, camSrc.moves, m => { m.direcX = TDirecX.RIGHT; m.offsetZ = -3; });
+		var turn = Trigger<CamMoveSrc>("CamMove1", 5, camSrc.moves, m =>
+		{
+			m.direcX = TDirecX.FREE; m.direcZ = TDirecZ.UP; m.offsetZ = -5; m.far = 30;
+			m.entities.Add(sheep.gameObject); m.entities.Add(pig.gameObject);
+		});
+		var boss = Trigger<CamMoveSrc>("CamMoveMestre", 9, camSrc.moves);
+		Host.Run(1);
+		Assert.NotNull(turn.GetComponent<Rigidbody>());
+		Assert.Null(boss.GetComponent<Rigidbody>());
+		Walk(3.5f);
+		Assert.Equal(TDirecZ.FREE, ftg.direcZ);
+
+		Walk(5);
+		Assert.Equal(TDirecX.FREE, ftg.direcX);
+		Assert.Equal(TDirecZ.UP, ftg.direcZ);
+		Assert.Equal(-5, ftg.offset.z);
+		Assert.Equal(31, s.Cam.GetComponent<Camera>().farClipPlane);
+		Assert.Equal(90, s.Hud.setaGo.transform.rotation.eulerAngles.z, 2);
+		Assert.False(turn.GetComponent<Collider>().enabled);
+		Assert.NotNull(boss.GetComponent<Rigidbody>());
+		Assert.True(sheep.gameObject.activeSelf);
+		Assert.True(sheep.GetComponent<Animation>().IsPlaying("sheep_walk"));
+		Assert.True(pig.GetComponent<Animation>().IsPlaying("Pig_001_Run"));
+		Host.Run(1);
+		Assert.True(sheep.transform.position.x > 9);
+		Assert.True(pig.transform.position.x < 4);
+
+		// The trigger named for the boss starts its intro: the HUD goes, the black bars come.
+		Walk(9);
+		Assert.False(s.Hud.gameObject.activeSelf);
+		Assert.True(s.Blacks.activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
