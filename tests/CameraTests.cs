@@ -87,6 +87,16 @@ public class CameraTests : SceneTest
 		return a;
 	}
 
+	/// <summary>Steps frames until cond holds, failing after max seconds.</summary>
+	static void Until(Func<bool> cond, float max)
+	{
+		for (float t = 0; !cond(); t += 0.02f)
+		{
+			Assert.True(t < max, "waited too long");
+			Host.Step();
+		}
+	}
+
 	static void Near(Vector3 want, Vector3 got, float tol = 0.01f) => Assert.True((want - got).magnitude < tol, $"{got} is not near {want}");
 
 	Vector3 Aim => s.CbCam.transform.position + ftg.offset;
@@ -220,6 +230,90 @@ public class CameraTests : SceneTest
 		Walk(9);
 		Assert.False(s.Hud.gameObject.activeSelf);
 		Assert.True(s.Blacks.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ArenaLockHoldsTheCameraUntilTheEnemiesAreGone()
+	{
+		Start1();
+		Trigger<CamMoveSrc>("CamMove0", 1, camSrc.moves, m => { m.direcX = TDirecX.RIGHT; m.offsetZ = -3; });
+		var arena = Trigger<CamLockSrc>("CamLock0", 5, camSrc.locks);
+		var enemy = Level.Enemy(new Vector3(9, 0, 0));
+		Level.Enemy(new Vector3(12, 0, 0), 0, "Inimigo_W");
+		var go = s.Go.GetComponent<AudioSource>();
+		GameObject text = s.Go.transform.Find("ImgGo").gameObject, hand = s.Go.transform.Find("ImgSeta").gameObject;
+		Host.Run(1);
+
+		Walk(5);
+		Assert.Equal(0, ftg.speed);
+		Assert.False(arena.GetComponent<Collider>().enabled);
+		Walk(7);
+		Host.Run(2);
+		Assert.Equal(0, ftg.speed);
+		Assert.True(s.Cam.transform.position.x < 5.5f);
+		Assert.False(s.Go.activeSelf);
+
+		// The last counted enemy goes ("_W" ones do not count): Go blinks with its sound, speed comes back.
+		UnityEngine.Object.Destroy(enemy.gameObject);
+		Until(() => s.Go.activeSelf, 0.4f);
+		Assert.True(go.isPlaying);
+		Assert.True(text.activeSelf);
+		Assert.False(hand.activeSelf);
+		Host.Run(0.33f);
+		Assert.True(hand.activeSelf);
+		Assert.False(text.activeSelf);
+		Host.Run(2);
+		Assert.False(s.Go.activeSelf);
+		Assert.InRange(ftg.speed, 0.1f, 3.9f);
+		Host.Run(4);
+		Assert.Equal(4, ftg.speed);
+		Near(Aim, s.Cam.transform.position);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ReachingACamSpawnReleasesItsEnemiesWaveByWave()
+	{
+		Start1();
+		Trigger<CamMoveSrc>("CamMove0", 1, camSrc.moves, m => { m.direcX = TDirecX.RIGHT; m.offsetZ = -3; });
+		var first = Level.Enemy(new Vector3(10, 0, 1), 0, "Inimigo1");
+		var second = Level.Enemy(new Vector3(10, 0, -1), 0, "Inimigo2");
+		var fixo = Level.Enemy(new Vector3(14, 0, 0), 0, "Inimigo3");
+		fixo.fixrnd = true;
+		var spawn = Trigger<CamSpawnSrc>("CamSpawn6", 5, camSrc.spawns, c =>
+		{
+			c.inimigos.Add(new SpawnSrc { inimigo = first.gameObject, orda = 0, tempo = 0.5f });
+			c.inimigos.Add(new SpawnSrc { inimigo = second.gameObject, orda = 1, tempo = 0.2f });
+		});
+		var later = Trigger<CamSpawnSrc>("CamSpawn7", 30, camSrc.spawns, c => c.inimigos.Add(new SpawnSrc { inimigo = fixo.gameObject }));
+		Host.Run(1);
+		Assert.False(first.gameObject.activeSelf);
+		Assert.False(second.gameObject.activeSelf);
+		Assert.True(fixo.gameObject.activeSelf);
+		Assert.Equal("Inimigo3_W", fixo.name);
+
+		Walk(5);
+		Assert.True(first.gameObject.activeSelf);
+		Assert.True(second.gameObject.activeSelf);
+		Assert.Equal(spawn.gameObject, second.spawn);
+		Assert.NotNull(later.GetComponent<Rigidbody>());
+		Assert.Equal(PersonagemSrc.TState.NONE, first.state);
+		Host.Run(0.6f);
+		Assert.NotEqual(PersonagemSrc.TState.NONE, first.state);
+		Host.Run(2);
+		Assert.Equal(0, s.Game.ordas);
+		Assert.Equal(PersonagemSrc.TState.NONE, second.state);
+		// Level A's CamSpawn6 shakes the camera: it stays off its follow point while standing still.
+		Assert.True((s.Cam.transform.position - Aim).magnitude > 0.001f);
+
+		// Wave 0 gone: the fixed "_W" enemy is out of the count, so wave 1 is engaged.
+		UnityEngine.Object.Destroy(first.gameObject);
+		Host.Run(0.5f);
+		Assert.Equal(1, s.Game.ordas);
+		Host.Run(0.3f);
+		Assert.NotEqual(PersonagemSrc.TState.NONE, second.state);
+		Assert.Equal(PersonagemSrc.TState.NONE, fixo.state);
 		Assert.Empty(Host.Errors);
 	}
 
