@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
-using Xunit.Abstractions;
 
 public class CameraTests : SceneTest
 {
-	readonly ITestOutputHelper o;
-	public CameraTests(ITestOutputHelper o) : base("Level_A") { this.o = o; }
+	public CameraTests() : base("Level_A") { }
 
 	LevelScene s;
 	CameraSrc camSrc;
@@ -318,13 +316,122 @@ public class CameraTests : SceneTest
 	}
 
 	[Fact]
-	public void Explore()
+	public void WallsListNobodyWhileLockedInASpecialOrAtLevelBDepthEdges()
 	{
 		Start1();
-		for (int i = 0; i < 10; i++) {
-			Host.Step();
-			o.WriteLine($"{Host.Frame} p1 {s.P1.name} {s.P1.transform.position} active {s.P1.activeSelf} cb {s.CbCam.transform.position} cam {s.Cam.transform.position} ftg {s.Cam.GetComponent<FollowTarget>().enabled} locked {s.Cam.GetComponent<FollowTarget>().locked}");
-		}
-		foreach (var e in Host.Errors) o.WriteLine(e.ToString());
+		var blocks = Walls();
+		Trigger<CamMoveSrc>("CamMove0", 1, camSrc.moves, m => { m.direcX = TDirecX.RIGHT; m.offsetZ = -3; });
+		Host.Run(2);
+
+		blocks.Lock(true);
+		Walk(-2.2f);
+		Assert.Empty(blocks.objs);
+		Walk(1);
+		blocks.Lock(false);
+		s.Game.em_espec = true;
+		Walk(-2.2f);
+		Assert.Empty(blocks.objs);
+		Walk(1);
+		s.Game.em_espec = false;
+
+		// Level B: the up and down walls hold nobody, the side walls do.
+		s.Game.level = "B";
+		s.P1.transform.position = new Vector3(1, 0, 1.2f);
+		Host.Step();
+		Assert.Empty(blocks.objs);
+		Walk(-2.2f);
+		Assert.Contains(s.P1, blocks.objs);
+		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void WolvesBuffaloAndAdvancedEnemiesHoldTheLock()
+	{
+		Start1();
+		Trigger<CamMoveSrc>("CamMove0", 1, camSrc.moves, m => { m.direcX = TDirecX.RIGHT; m.offsetZ = -3; });
+		Trigger<CamLockSrc>("CamLock0", 5, camSrc.locks);
+		var holders = new[] { Make("Lobo", null, "Wolf"), Make("Bufalo", null, "Buffalo"), Make("Pistoleiro", null, "InimigoAdv") };
+		Host.Run(1);
+		Walk(5);
+		foreach (var h in holders)
+		{
+			Host.Run(1);
+			Assert.Equal(0, ftg.speed);
+			UnityEngine.Object.Destroy(h);
+		}
+		Host.Run(0.4f);
+		Assert.True(s.Go.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ArrowAndFarPlaneFollowEachDirection()
+	{
+		Start1();
+		Trigger<CamMoveSrc>("CamMove0", 1, camSrc.moves, m => { m.direcX = TDirecX.RIGHT; m.offsetZ = -3; m.far = 49; });
+		var turns = new (TDirecX x, TDirecZ z, float angle)[]
+		{
+			(TDirecX.LEFT, TDirecZ.UP, 45), (TDirecX.LEFT, TDirecZ.DOWN, -45), (TDirecX.LEFT, TDirecZ.FREE, 0),
+			(TDirecX.RIGHT, TDirecZ.UP, 125), (TDirecX.RIGHT, TDirecZ.DOWN, -125), (TDirecX.FREE, TDirecZ.DOWN, -90),
+			(TDirecX.CLAMP, TDirecZ.CLAMP, 0),
+		};
+		for (int i = 0; i < turns.Length; i++)
+		{
+			var t = turns[i];
+			Trigger<CamMoveSrc>("CamMove" + (i + 1), 3 + 2 * i, camSrc.moves, m => { m.direcX = t.x; m.direcZ = t.z; });
+		}
+		Host.Run(1);
+		Assert.Equal(50, s.Cam.GetComponent<Camera>().farClipPlane);
+		Assert.Equal(180, s.Hud.setaGo.transform.rotation.eulerAngles.z, 2);
+		for (int i = 0; i < turns.Length; i++)
+		{
+			s.P1.transform.position = new Vector3(3 + 2 * i, 0, 0);
+			Host.Run(0.06f);
+			Assert.Equal(turns[i].x, ftg.direcX);
+			Assert.InRange((s.Hud.setaGo.transform.rotation.eulerAngles.z - turns[i].angle + 540) % 360 - 180, -0.5f, 0.5f);
+		}
+		// far 0 keeps the far plane.
+		Assert.Equal(50, s.Cam.GetComponent<Camera>().farClipPlane);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void DisabledCamSpawnArmsTheNextButReleasesNobody()
+	{
+		Start1();
+		Trigger<CamMoveSrc>("CamMove0", 1, camSrc.moves, m => { m.direcX = TDirecX.RIGHT; m.offsetZ = -3; });
+		var enemy = Level.Enemy(new Vector3(10, 0, 0));
+		var extra = Make("Carroca");
+		Trigger<CamSpawnSrc>("CamSpawn1", 5, camSrc.spawns, c => { c.inimigos.Add(new SpawnSrc { inimigo = enemy.gameObject }); c.extra1 = extra; c.disabled = true; });
+		var next = Trigger<CamSpawnSrc>("CamSpawn2", 30, camSrc.spawns);
+		Host.Run(1);
+		Assert.False(extra.activeSelf);
+		Walk(5);
+		Host.Run(1);
+		Assert.NotNull(next.GetComponent<Rigidbody>());
+		Assert.False(enemy.gameObject.activeSelf);
+		Assert.False(extra.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void CbCamSitsBetweenTwoPlayersOrOnTheOneLeft()
+	{
+		Level.Save(players: 2);
+		s = Level.Build();
+		camSrc = s.Cam.GetComponent<CameraSrc>();
+		Host.Run(1);
+		s.Game.player1.transform.position = new Vector3(2, 0, 0);
+		s.Game.player2.transform.position = new Vector3(6, 0, 2);
+		Host.Step();
+		Near(new Vector3(4, 0, 1), s.CbCam.transform.position);
+		// Player 1 out of the game: the camera takes player 2 plus its offset.
+		camSrc.morto = "p1#";
+		camSrc.offset = new Vector3(1, 0, 0);
+		Host.Step();
+		Near(new Vector3(7, 0, 2), s.CbCam.transform.position);
+		Assert.Equal(2, camSrc.GetCamCp());
+		Assert.Empty(Host.Errors);
+	}
+
 }
