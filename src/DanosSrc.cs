@@ -11,7 +11,8 @@ public class DanosSrc
 {
 
     /// <summary>
-    /// Returns 0 for a null or unknown weapon name and for any type other than INI_A and MST_A.
+    /// Returns 0 for a null or unknown weapon name and for any type other than PLAYER, INI_A and
+    /// MST_A. PLAYER shares the INI_A table, which holds the keys only a player is hurt by.
     /// Names must match the TArmas member names exactly, since the lookup uses the default
     /// case-sensitive comparer.
     /// </summary>
@@ -24,7 +25,7 @@ public class DanosSrc
 
             // INIGO
 
-            case TTipos.INI_A:
+            case TTipos.INI_A: case TTipos.PLAYER:
 
                 // Needed because TryGetValue throws on a null key.
                 if (arma == null) return d;
@@ -137,8 +138,8 @@ public class DanosSrc
                             d = 100f;
                             break;
 
-                        // Animal attacks exist only in this table. Under MST_A they are not keys
-                        // and deal 0.
+                        // Animal attacks exist only in this table, which PLAYER shares. Under
+                        // MST_A they are not keys and deal 0.
                         case 18:
                             // "Wolf";
                             d = 10f;

@@ -99,12 +99,13 @@ public class EspecsSrc : MonoBehaviour
 					GetComponent<AudioSource> ().clip = model.GetComponent<AudioSource> ().clip;
 					GetComponent<AudioSource> ().Play ();
 
-					// Two-player saves use control1 for the HUD; every other count uses controlx.
+					// Two-player saves use the picking player's control and HUD (control1 or
+					// control2); every other count uses controlx.
 					if (PlayerPrefs.GetInt ("PLAYERS_" + game.slot) == 2) {
 
-						game.control1.SetActive (true);
-						game.menu.GetComponent<MenuSrc> ().hudp1.SetActive (true);
-						game.control1.GetComponent<ControlSrc> ().Especial (plr.gameObject.GetComponent<PlayerSrc> ().especiais);										
+						(plr.GetComponent<PlayerSrc> ().id == 2 ? game.control2 : game.control1).SetActive (true);
+						(plr.GetComponent<PlayerSrc> ().id == 2 ? game.menu.GetComponent<MenuSrc> ().hudp2 : game.menu.GetComponent<MenuSrc> ().hudp1).SetActive (true);
+						(plr.GetComponent<PlayerSrc> ().id == 2 ? game.control2 : game.control1).GetComponent<ControlSrc> ().Especial (plr.gameObject.GetComponent<PlayerSrc> ().especiais);										
 
 					} else {
 						game.controlx.SetActive (true);

@@ -409,12 +409,12 @@ public class MenuSrc : MonoBehaviour {
         orig.SetActive(true);
         orig.GetComponent<PlayerSrc>().CopyValues(game.player1.GetComponent<PlayerSrc>());
         PlayerTexture(orig);
-        // The old object is checked by name. If player2 is not one of the three base prefab names,
+        // The old object is checked by name. If player1 is not one of the three base prefab names,
         // the old player1 is moved to the origin and destroyed after 1 s. Otherwise it is only
-        // deactivated. The check reads player2 even in this P1 handler.
-        if (game.player2.name != "PlayerA" && 
-            game.player2.name != "PlayerC" && 
-            game.player2.name != "PlayerB") {
+        // deactivated.
+        if (game.player1.name != "PlayerA" && 
+            game.player1.name != "PlayerC" && 
+            game.player1.name != "PlayerB") {
             game.player1.transform.position = Vector3.zero;
             Destroy(game.player1, 1);
         } else {
@@ -439,9 +439,9 @@ public class MenuSrc : MonoBehaviour {
         orig.SetActive(true);
         orig.GetComponent<PlayerSrc>().CopyValues(game.player1.GetComponent<PlayerSrc>());
         PlayerTexture(orig);
-        if (game.player2.name != "PlayerA" &&
-            game.player2.name != "PlayerC" &&
-            game.player2.name != "PlayerB") {
+        if (game.player1.name != "PlayerA" &&
+            game.player1.name != "PlayerC" &&
+            game.player1.name != "PlayerB") {
             game.player1.transform.position = Vector3.zero;
             Destroy(game.player1, 1);
         } else {
@@ -464,9 +464,9 @@ public class MenuSrc : MonoBehaviour {
         orig.SetActive(true);
         orig.GetComponent<PlayerSrc>().CopyValues(game.player1.GetComponent<PlayerSrc>());
         PlayerTexture(orig);
-        if (game.player2.name != "PlayerA" &&
-            game.player2.name != "PlayerC" &&
-            game.player2.name != "PlayerB") {
+        if (game.player1.name != "PlayerA" &&
+            game.player1.name != "PlayerC" &&
+            game.player1.name != "PlayerB") {
             game.player1.transform.position = Vector3.zero;
             Destroy(game.player1, 1);
         } else {

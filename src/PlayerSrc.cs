@@ -246,8 +246,9 @@ public class PlayerSrc : MonoBehaviour {
     }
 
     /// <summary>
-    /// Applies damage from outro, looked up by tag or name. Each test overwrites juice, so a later
-    /// match wins: an object named "MachadoK" tagged Inimigo deals 100, not the hand value. Unknown
+    /// Applies damage from outro, looked up by tag or name; DanosSrc's PLAYER table holds the INI_A
+    /// values (enemy punch 10, trap 25, wolf bite 10). Each test overwrites juice, so a later match
+    /// wins: an object named "MachadoK" tagged Inimigo deals 100, not the hand value 10. Unknown
     /// sources deal 0 but still flash and play the hurt sound.
     /// </summary>
     public void Danos(GameObject outro) {
@@ -424,19 +425,20 @@ public class PlayerSrc : MonoBehaviour {
         this.anim.SetBool("Die", false);
         this.anim.SetBool("Fire", false);
         this.anim.SetBool("Forward", false);
-        this.anim.SetInteger("Punch", 0);
+        this.anim.SetFloat("Punch", 0f);
         this.jump = false;
 
         if (this.horse != null) {
             this.transform.position = horse.transform.position;
             // A rider is parented to the horse's spine bone. The player's own legs are scaled to
             // zero, and the horse shows the leg set matching the player name. Morrer restores the
-            // scales saved in Awake.
+            // scales saved in Awake and marks the horse dead; the mark is cleared here.
             this.transform.SetParent(this.horse.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2").transform);
             this.transform.localPosition = Vector3.zero;
             this.perna_l.transform.localScale = new Vector3(0f, 0f, 0f);
             this.perna_r.transform.localScale = new Vector3(0f, 0f, 0f);
             HorseManSrc h = this.horse.GetComponent<HorseManSrc>();
+            h.morto = false;
             h.pernas_p1.SetActive(false);
             h.pernas_p2.SetActive(false);
             h.pernas_p3.SetActive(false);
@@ -2092,7 +2094,6 @@ public class PlayerSrc : MonoBehaviour {
                     drop.transform.position = new Vector3(ar.transform.position.x, Terrain.activeTerrain.SampleHeight(this.transform.position) + 0.05f, ar.transform.position.z);
                     // The grey copy lies on the terrain for 3 s and is then destroyed.
                     Destroy(drop, 3f);
-                }
                 //SOM SURGIMENTO
                 GameObject obj = new GameObject();
                 AudioSource asrc = obj.AddComponent<AudioSource>();
@@ -2101,6 +2102,7 @@ public class PlayerSrc : MonoBehaviour {
                 asrc.outputAudioMixerGroup = ar.GetComponent<AudioSource>().outputAudioMixerGroup;
                 asrc.PlayDelayed(0.005f);
                 GameObject.Destroy(obj, 0.7f);
+                }
 
                 if (outro.tag == "Inimigo") {
                     this.StartCoroutine(this.game.hud.GetComponent<HudSrc>().InimigosBar(this.gameObject, outro));
@@ -2158,13 +2160,13 @@ public class PlayerSrc : MonoBehaviour {
 
     /// <summary>
     /// Awards points and at most one continue per call. A continue is earned when points since the
-    /// last award, minus the points stored for the previous level, exceed div_conts. With 0 stored
-    /// and div_conts 10000, reaching 10300 earns one, and the next needs more than 20300. At the
-    /// cap, the count is pinned and no sound plays.
+    /// last award, minus this player's points stored for the previous level (P1_ or P2_), exceed
+    /// div_conts. With 0 stored and div_conts 3000, reaching 3100 earns one, and the next needs
+    /// more than 6100. At the cap, the count is pinned and no sound plays.
     /// </summary>
     public void Pontos(int pt) {
         this.pontos = this.pontos + pt;
-        if ((this.pontos - this.ls_pontos_ct - PlayerPrefs.GetInt("P1_" + this.game.slot + "_" + this.game.LevelPrev(this.game.level) + "_POINTS")) > this.game.div_conts) {
+        if ((this.pontos - this.ls_pontos_ct - PlayerPrefs.GetInt((this.id == 2 ? "P2_" : "P1_") + this.game.slot + "_" + this.game.LevelPrev(this.game.level) + "_POINTS")) > this.game.div_conts) {
             this.ls_pontos_ct = this.pontos;
             this.continues += 1;
             if (this.continues > this.game.stt_continues) {
