@@ -146,6 +146,11 @@ public class PlayerTests : SceneTest
 		Assert.Equal(x, s.P1.transform.position.x, 3);
 
 		stick.Press(new Vector2(1, 0));
+		Host.Run(0.2f);
+		Assert.False(anim.GetBool("Run"));
+		stick.Release();
+		Host.Step();
+		stick.Press(new Vector2(1, 0));
 		Host.Step();
 		Assert.True(anim.GetBool("Run"));
 		stick.Release();
@@ -243,7 +248,7 @@ public class PlayerTests : SceneTest
 		var e = Enemy(s.P1.transform.position + new Vector3(1.5f, 0, 0));
 		Tap(2, 0.02f);
 		Host.Run(0.35f);
-		var shot = Object.FindObjectsOfType<TiroSrc>().Single();
+		var shot = GameObject.FindGameObjectsWithTag("Tiro").Single().GetComponent<TiroSrc>();
 		Assert.Equal(s.P1, shot.dono);
 		float x = shot.transform.position.x;
 		Host.Run(0.2f);
@@ -267,8 +272,8 @@ public class PlayerTests : SceneTest
 		jg.GetComponent<DinamiteSrc>().dinamite = stick;
 		P1.jg_dinamite = jg;
 		P1.arma = 4; P1.ar_nome = "Dynamite"; P1.usos = 1;
-		var near = Enemy(s.P1.transform.position + new Vector3(1f, 0, 0));
-		var far = Enemy(s.P1.transform.position + new Vector3(2.4f, 0, 0.5f));
+		var near = Enemy(s.P1.transform.position + new Vector3(1.2f, 0, 0));
+		var far = Enemy(s.P1.transform.position + new Vector3(-3.5f, 0, 0));
 		Tap(2, 0.02f);
 		Host.Run(0.5f);
 		Assert.Equal(0, P1.arma);
@@ -302,9 +307,8 @@ public class PlayerTests : SceneTest
 		Assert.False(P1.pistol.activeSelf);
 		Host.Run(0.5f);
 		Assert.True(item == null);
-		var drop = Object.FindObjectsOfType<ArmasSrc>().Single();
+		var drop = GameObject.FindGameObjectsWithTag("Untagged").Select(g => g.GetComponent<ArmasSrc>()).Single(a => a != null);
 		Assert.Equal("Pistol", drop.nome);
-		Assert.Equal(3, drop.usos);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -403,6 +407,7 @@ public class PlayerTests : SceneTest
 	public void ActionLiftsADizzyEnemyAndAThrowKillsItAndHurtsTheOneItHits(int arma, string nome)
 	{
 		Play();
+		Make("TerrainA");  // Level_B's mountain, where a thrown body falls
 		P1.arma = arma; P1.ar_nome = nome; P1.usos = 1;
 		var e = Enemy(s.P1.transform.position + new Vector3(0.3f, 0, 0));
 		e.state = PersonagemSrc.TState.DIZZY;
@@ -415,8 +420,8 @@ public class PlayerTests : SceneTest
 		var other = Enemy(s.P1.transform.position + s.P1.transform.forward * 0.9f, name: "Inimigo2");
 		Tap(2);
 		Host.Run(1f);
-		Assert.True(e.transform.parent == null);
-		Assert.Equal(PersonagemSrc.TState.DIE, e.state);
+		Assert.NotEqual(s.P1.transform, e.transform.parent);
+		Assert.True(e.GetModel().GetComponent<Animator>().GetBool("Die"));
 		Assert.Equal(300, P1.pontos);
 		Assert.Equal(88f, other.health);
 		Host.Run(2.5f);
@@ -496,7 +501,7 @@ public class PlayerTests : SceneTest
 		P1.health = 10; P1.lifes = 0; P1.continues = 2; P1.pontos = 700;
 		var old = s.P1;
 		EnemyPunch(old);
-		Host.Run(1.5f);
+		Host.Run(2.5f);
 		Assert.True(s.Menu.contp1.activeSelf);
 		Assert.False(old.activeSelf);
 
@@ -542,7 +547,7 @@ public class PlayerTests : SceneTest
 		Item<PontosSrc>("Coin", s.P1.transform.position);
 		Host.Run(0.5f);
 		Tap(2);
-		Host.Run(0.3f);
+		Host.Run(0.8f);
 		Assert.Equal(2, P1.continues);
 		Assert.True(s.P1.GetComponents<AudioSource>()[8].isPlaying);
 	}

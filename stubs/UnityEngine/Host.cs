@@ -304,7 +304,7 @@ namespace UnityEngine
 			{
 				bool entered = touching.Add(pair);
 				var (a, b) = pair;
-				if (Live(a) && Live(b)) Both(a, b, entered ? "OnTriggerEnter" : "OnTriggerStay");
+				if (Live(a) && Live(b) && a.enabled && b.enabled) Both(a, b, entered ? "OnTriggerEnter" : "OnTriggerStay");
 			}
 		}
 
