@@ -77,29 +77,12 @@ public class PlayerTests : SceneTest
 		return go;
 	}
 
-	/// <summary>A regular enemy (InimigoSrc) at pos, engaged (state WAIT: it stands) unless told.</summary>
+	/// <summary>The shared regular enemy at pos, of type tipo, engaged (state WAIT: it stands).</summary>
 	static InimigoSrc Enemy(Vector3 pos, PersonagemSrc.TTipos tipo = PersonagemSrc.TTipos.INI_A, string name = "Inimigo")
 	{
-		var e = new GameObject { name = name, tag = "Inimigo" };
-		e.SetActive(false);
-		e.transform.position = pos;
-		var model = Level.Child("char01", e);
-		model.AddComponent<Animator>();
-		Level.Child("char01", model).AddComponent<SkinnedMeshRenderer>().materials = Mats();
-		var audios = Level.Child("audios", model);
-		for (int i = 0; i < 10; i++) audios.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sfx/Ini" + i);
-		Level.Child("charLow", e).AddComponent<Animator>();
-		e.AddComponent<Rigidbody>();
-		e.AddComponent<NavMeshAgent>();
-		e.AddComponent<CharacterController>();
-		e.AddComponent<BoxCollider>();
-		var src = e.AddComponent<InimigoSrc>();
-		src.tipo = tipo; src.nome = "Bandit";
-		src.models = new List<GameObject> { model }; src.armados = new List<GameObject>();
-		src.fotos = new List<Sprite>(); src.sides = new List<GameObject> { null };
-		src.PtIni = Host.Prefab("PtIni"); src.impact = Host.Prefab("Impact");
-		src.tonto = Host.Prefab("Tonto"); src.dieEffect = Host.Prefab("DieEffect");
-		e.SetActive(true);
+		var src = Level.Enemy(pos, name: name);
+		src.gameObject.AddComponent<CharacterController>();  // Die and Throw use it
+		src.tipo = tipo;
 		Host.Step();
 		src.state = PersonagemSrc.TState.WAIT;
 		return src;
@@ -120,6 +103,7 @@ public class PlayerTests : SceneTest
 	[Fact]
 	public void TouchStickMovesRunsAndStopsJumpAttackAndSpecial()
 	{
+		PlayerPrefs.SetInt("P1_1_A_SPECIALS", 2);
 		Play(before: l =>
 		{
 			var esp = Make("Especial");
