@@ -117,9 +117,17 @@ namespace UnityEngine
 		public bool GetBool(string name) => Get<bool>(name);
 		public float GetFloat(string name) => Get<float>(name);
 		public int GetInteger(string name) => Get<int>(name);
-		public void SetBool(string name, bool value) => parameters[name] = value;
-		public void SetFloat(string name, float value) => parameters[name] = value;
-		public void SetInteger(string name, int value) => parameters[name] = value;
+		public void SetBool(string name, bool value) => Set(name, value);
+		public void SetFloat(string name, float value) => Set(name, value);
+		public void SetInteger(string name, int value) => Set(name, value);
+
+		/// <summary>A parameter keeps the type it was first set with; a set of another type is refused and logged.</summary>
+		void Set(string name, object value)
+		{
+			if (parameters.TryGetValue(name, out var old) && old.GetType() != value.GetType())
+				Host.Log(new ArgumentException($"Animator parameter '{name}' is a {old.GetType().Name}, not a {value.GetType().Name}"));
+			else parameters[name] = value;
+		}
 	}
 
 	public class AnimationState
