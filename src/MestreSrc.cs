@@ -67,10 +67,9 @@ public class MestreSrc : MonoBehaviour {
 	public IEnumerator Introducao() {
 		game = GameObject.Find("Game").GetComponent<GameSrc>();
 		aud = GameObject.Find("Music").GetComponent<AudioSource>();
-		// The starting volume is saved so the fade-in in Update has a target; the music then
-		// starts silent.
+		// The starting volume is saved so the fade-in in Update has a target; the level music
+		// then fades out from where it is.
 		music_vol = aud.volume;
-		aud.volume = 0.0f;
 		if (direto) {
 			//Camera
 			game.cam.GetComponent<CameraSrc>().free = true;
@@ -490,6 +489,8 @@ public class MestreSrc : MonoBehaviour {
 		if (inimigo != null) {
 			inimigo.SetActive(true);
 			inimigo.GetComponent<InimigoSrc>().mst = this.gameObject;
+			// Its wave, which GameSrc.CheckOrdas reads to move game.ordas on.
+			inimigo.GetComponent<InimigoSrc>().orda = orda;
 		}
 		yield return new WaitUntil(() => orda == game.ordas);
 		yield return new WaitForSeconds(tempo);

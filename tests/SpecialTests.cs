@@ -49,6 +49,61 @@ public class SpecialTests : SceneTest
 		return e;
 	}
 
+	/// <summary>The wanted poster (inactive): CartazSrc with photo, name and reward.</summary>
+	static CartazSrc Poster()
+	{
+		var go = Make("Cartaz");
+		go.SetActive(false);
+		var c = go.AddComponent<CartazSrc>();
+		c.foto = Make("Foto", go).AddComponent<Image>();
+		c.nome = Make("Nome", go).AddComponent<Text>();
+		c.recompensa = Make("Recompensa", go).AddComponent<Text>();
+		return c;
+	}
+
+	/// <summary>The results panel (inactive): CompletoSrc, each panel, photo and text a child of its own, 4 sounds.</summary>
+	static CompletoSrc Results(LevelScene s)
+	{
+		var go = Make("Completo");
+		go.SetActive(false);
+		for (int i = 0; i < 4; i++) go.AddComponent<AudioSource>();
+		var c = go.AddComponent<CompletoSrc>();
+		foreach (var f in typeof(CompletoSrc).GetFields())
+		{
+			if (f.FieldType == typeof(GameObject)) f.SetValue(c, Make(f.Name, go));
+			if (f.FieldType == typeof(Text)) f.SetValue(c, Make(f.Name, go).AddComponent<Text>());
+			if (f.FieldType == typeof(Image)) f.SetValue(c, Make(f.Name, go).AddComponent<Image>());
+		}
+		s.Game.completo = go;
+		return c;
+	}
+
+	/// <summary>
+	/// A camera trigger named "CamMoveMestre" where CbCam stands now, armed as CameraSrc arms the
+	/// next trigger (kinematic Rigidbody), CbCam carrying its collider.
+	/// </summary>
+	static CamMoveSrc BossTrigger(LevelScene s)
+	{
+		var go = Make("CamMoveMestre");
+		go.transform.position = s.CbCam.transform.position;
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		if (s.CbCam.GetComponent<Collider>() == null) s.CbCam.AddComponent<SphereCollider>().isTrigger = true;
+		var cm = go.AddComponent<CamMoveSrc>();
+		cm.entities = new System.Collections.Generic.List<GameObject>();
+		return cm;
+	}
+
+	/// <summary>The boss (an advanced enemy, inactive, tag set by Introducao) in place of Level's stand-in.</summary>
+	static T Boss<T>(LevelScene s, Vector3 pos) where T : InimigoAdvSrc
+	{
+		var boss = Adv<T>(typeof(T).Name.Replace("Src", ""), pos, "Untagged", s.Mestre.gameObject);
+		boss.gameObject.SetActive(false);
+		s.Mestre.inimigo = boss.gameObject;
+		s.Mestre.reward = 800;
+		return boss;
+	}
+
 	/// <summary>A level whose players have come in and got control (READY/GO over).</summary>
 	static LevelScene Started(int players = 1, bool mestre = false)
 	{
@@ -115,6 +170,93 @@ public class SpecialTests : SceneTest
 		Assert.True(s.Hud.clock.activeSelf);
 		Assert.False(s.Game.em_espec);
 		Assert.Equal(1f, s.P1.GetComponent<Animator>().speed);
+		Assert.Empty(Host.Errors);
+	}
+
+	// ---- 2. boss encounter ----
+
+	[Fact]
+	public void BossEncounterFromPosterToResults()
+	{
+		var s = Started(mestre: true);
+		var boss = Boss<MachadoSrc>(s, new Vector3(6, 0, 2));
+		var poster = Poster();
+		s.Mestre.cartaz = poster.gameObject;
+		s.Mestre.dialogMX = "Nobody passes.";
+		s.Mestre.dialogPX = "Watch me.";
+		var mark = Make("Mestre_0");
+		mark.transform.position = new Vector3(3, 0, 1);
+		// Reinforcements as the scene holds them (their own wave field unset): waves 0 and 1.
+		var r0 = Foe(new Vector3(7, 0, 0), 0, "Reforco0");
+		var r1 = Foe(new Vector3(8, 0, 0), 0, "Reforco1");
+		r0.gameObject.SetActive(false); r1.gameObject.SetActive(false);
+		s.Mestre.inimigos.Add(new SpawnSrc { inimigo = r0.gameObject, tempo = 0.5f, orda = 0 });
+		s.Mestre.inimigos.Add(new SpawnSrc { inimigo = r1.gameObject, tempo = 0.5f, orda = 1 });
+		var results = Results(s);
+		Host.Run(8f);
+		BossTrigger(s);
+		var music = s.Music.GetComponent<AudioSource>();
+		var anim = s.P1.GetComponent<Animator>();
+
+		Host.Run(1.7f);
+		Assert.Equal("Mestre", boss.tag);
+		Assert.True(boss.gameObject.activeSelf);
+		Assert.True(poster.gameObject.activeSelf);
+		Assert.Equal("Machado", poster.nome.text);
+		Assert.Equal(boss.foto, poster.foto.sprite);
+		Assert.Equal("$ 800", poster.recompensa.text);
+		Assert.True(music.volume > 0.02f && music.volume < 0.12f);  // fading
+		Assert.True(anim.GetBool("Forward"));
+		Assert.True(s.P1Src.locked);
+		Assert.False(s.Game.control1.activeSelf);
+		Assert.True(s.Blacks.activeSelf);
+		float small = poster.transform.localScale.x;
+		Host.Run(1.5f);
+		Assert.True(poster.transform.localScale.x > small);       // grows
+		float big = poster.transform.localScale.x;
+		Host.Run(0.5f);
+		Assert.True(poster.transform.localScale.x < big);         // shrinks
+		Host.Run(1f);
+		Assert.False(poster.gameObject.activeSelf);               // hides
+		Assert.True((s.P1.transform.position - mark.transform.position).magnitude <= 0.1f);
+		Assert.False(anim.GetBool("Forward"));
+		Assert.Equal(0f, anim.speed);
+
+		Host.Run(2f);
+		Assert.True(s.Hud.dialogs.activeSelf);
+		Assert.Equal("Nobody passes.", s.Hud.dialogTxt.text);
+		Assert.Equal("Machado", s.Hud.d_nomep2.text);
+		Assert.Equal(boss.foto, s.Hud.dialogP2.transform.Find("FotoP2").GetComponent<Image>().sprite);
+		Host.Run(5f);
+		Assert.Equal("Watch me.", s.Hud.dialogTxt.text);
+		Assert.Equal(s.P1Src.nome, s.Hud.d_nomep1.text);
+
+		Host.Run(5f);
+		Assert.Equal(PersonagemSrc.TState.INTRO, boss.state);
+		Assert.True(s.Hud.hudmst.activeSelf);
+		Assert.Equal(100f, s.Hud.mbar.value);
+		Assert.Equal("Machado", s.Hud.nome_m.text);
+		Assert.Equal(TDirecX.CLAMP, s.Cam.GetComponent<FollowTarget>().direcX);
+		Assert.False(s.Blacks.activeSelf);
+		Assert.True(r0.gameObject.activeSelf && r1.gameObject.activeSelf);
+		Host.Run(1f);
+		Assert.True(s.Game.control1.activeSelf);
+		Assert.Equal(1f, anim.speed);
+		Assert.NotEqual(PersonagemSrc.TState.NONE, r0.state);     // wave 0 engaged
+		Assert.Equal(PersonagemSrc.TState.NONE, r1.state);        // wave 1 waits
+		r0.StartCoroutine(r0.Die(s.P1));
+		Host.Run(6f);
+		Assert.NotEqual(PersonagemSrc.TState.NONE, r1.state);     // then comes in
+
+		for (int i = 0; i < 10; i++) { boss.StartCoroutine(boss.Danos(s.P1)); Host.Step(); }
+		Assert.True(s.Mestre.morto);
+		Assert.False(s.Hud.hudmst.activeSelf);
+		Host.Run(1.2f);
+		Assert.True(anim.GetBool("Win"));
+		Assert.False(s.Hud.gameObject.activeSelf);
+		Host.Run(5f);
+		Assert.True(results.gameObject.activeSelf);
+		Assert.Equal("Reward $ 800", results.reward.text);
 		Assert.Empty(Host.Errors);
 	}
 }
