@@ -104,6 +104,38 @@ public class SpecialTests : SceneTest
 		return boss;
 	}
 
+	/// <summary>
+	/// The fort ("ForteA"): ForteA_Src with its plunger (Animator) and the "Crank" (AnimSet trigger)
+	/// under it, fuse, sparks, blasts, lights, walls A and B, sounds, and the floating mark (MarkSrc
+	/// on a child of the mark, its image under it).
+	/// </summary>
+	static ForteA_Src Fort(Vector3 pos, Vector3 crank)
+	{
+		var go = Make("ForteA");
+		go.transform.position = pos;
+		go.AddComponent<AudioSource>();
+		var f = go.AddComponent<ForteA_Src>();
+		f.detonador = Make("Detonador", go);
+		f.detonador.transform.position = crank + new Vector3(1, 0, 0);
+		f.detonador.AddComponent<Animator>();
+		var c = Make("Crank", f.detonador, "AnimSet");
+		c.transform.position = crank;
+		c.AddComponent<BoxCollider>().isTrigger = true;
+		f.pavio = Make("Pavio", go); f.faiscas = Make("Faiscas", go); f.explosoes = Make("Explosoes", go);
+		f.luzes = Make("Luzes", go); f.luzes.SetActive(false);
+		f.paredeA = Make("ParedeA", go); f.paredeB = Make("ParedeB", go); f.paredeB.SetActive(false);
+		f.sndpavio = Make("SndPavio", go); f.sndpavio.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sfx/Pavio");
+		f.sndcrank = Make("SndCrank", go); f.sndcrank.AddComponent<AudioSource>();
+		f.audios = new System.Collections.Generic.List<GameObject> { f.sndcrank };
+		f.mark2 = Make("Mark2", go);
+		f.mark = Make("Mark", go);
+		f.mark.transform.position = pos + new Vector3(0, 0, 3);
+		var m = Make("MarkSrc", f.mark);
+		m.AddComponent<SphereCollider>().isTrigger = true;
+		m.AddComponent<MarkSrc>().imgMark = Make("Img", m);
+		return f;
+	}
+
 	/// <summary>A level whose players have come in and got control (READY/GO over).</summary>
 	static LevelScene Started(int players = 1, bool mestre = false)
 	{
@@ -257,6 +289,71 @@ public class SpecialTests : SceneTest
 		Host.Run(5f);
 		Assert.True(results.gameObject.activeSelf);
 		Assert.Equal("Reward $ 800", results.reward.text);
+		Assert.Empty(Host.Errors);
+	}
+
+	// ---- 3. fort detonator ----
+
+	[Fact]
+	public void CrankBlowsTheFortWallAndHurtsWhoStands()
+	{
+		var s = Started(players: 2);
+		Host.Run(8f);
+		GameObject p1 = s.P1, p2 = s.Game.player2;
+		p2.transform.position = p1.transform.position + new Vector3(0, 0, -2);
+		var crouch = Make("Crouch", null, "AnimSet");                 // p2 stands on a crouch spot
+		crouch.transform.position = p2.transform.position;
+		crouch.AddComponent<BoxCollider>().isTrigger = true;
+		var near = Foe(p1.transform.position + new Vector3(2, 0, 1.5f), 0, "Inimigo1");
+		var dizzy = Foe(p1.transform.position + new Vector3(2, 0, -1.5f), 0, "Inimigo2");
+		var far = Foe(p1.transform.position + new Vector3(6, 0, 0), 0, "Inimigo3");
+		far.clamped = true;                                            // stands where it is
+		Host.Step();
+		near.EnableAI(null); dizzy.EnableAI(null); far.EnableAI(null);
+		int pontos = s.P1Src.pontos;
+		var forte = Fort(p1.transform.position + new Vector3(1, 0, 0), p1.transform.position + new Vector3(0.3f, 0, 0));
+		var img = forte.mark.transform.Find("MarkSrc/Img");
+		var anim = p1.GetComponent<Animator>();
+
+		Host.Run(0.3f);
+		Assert.True(s.P1Src.locked);
+		Assert.True(anim.GetBool("Crank"));
+		Assert.True(Vector3.Dot(p1.transform.forward, Vector3.right) > 0.99f);   // turned to the plunger
+		Assert.True(forte.detonador.GetComponent<Animator>().GetBool("On"));
+		Assert.False(forte.mark2.activeSelf);
+		Host.Run(0.6f);
+		Assert.False(s.P1Src.locked);
+		Assert.True(forte.faiscas.activeSelf && forte.mark.activeSelf);
+		Assert.True(forte.sndpavio.GetComponent<AudioSource>().isPlaying);
+		float fuse = forte.pavio.transform.position.y;
+		float jump = 0, y = img.localPosition.y;
+		for (int i = 0; i < 100; i++) { Host.Step(); jump = System.Math.Max(jump, img.localPosition.y - y); y = img.localPosition.y; }
+		Assert.True(jump > 0.25f);                                    // the mark drops and snaps back
+		Assert.True(forte.pavio.transform.position.y > fuse + 0.3f);   // the fuse burns along
+		Assert.False(forte.explosoes.activeSelf);
+		dizzy.state = PersonagemSrc.TState.DIZZY;                     // as a heavy hit at low health leaves it
+		Host.Run(1.6f);                                               // about 4 s of fuse (time runs at 1.1)
+		Assert.True(forte.explosoes.activeSelf);
+		Assert.True(s.P1Src.health > 0 && near.health > 0);
+		float shake = 0;
+		for (int i = 0; i < 35; i++) { Host.Step(); shake = System.Math.Max(shake, System.Math.Abs(s.Cam.transform.position.y - 1.5f)); }
+		Assert.True(shake > 0.005f);
+		Assert.False(forte.pavio.activeSelf);
+		Assert.Equal(PersonagemSrc.TState.DIZZY, dizzy.state);
+		Assert.False(forte.paredeA.activeSelf);
+		Assert.True(forte.paredeB.activeSelf);
+		Assert.Equal(0f, s.P1Src.health);
+		Assert.True(anim.GetBool("Die"));
+		Assert.True(p2.GetComponent<Animator>().GetBool("Crouch"));
+		Assert.True(p2.GetComponent<PlayerSrc>().health > 0);
+		Assert.True(near.GetModel().GetComponent<Animator>().GetBool("Die"));
+		Assert.Equal(pontos + 300, s.P1Src.pontos);                   // credited to who cranked
+		Assert.Equal(100f, dizzy.health);
+		Assert.Equal(100f, far.health);
+
+		p2.transform.position = forte.mark.transform.position;
+		Host.Run(0.1f);
+		Assert.True(forte.mark == null);
 		Assert.Empty(Host.Errors);
 	}
 }
