@@ -140,6 +140,7 @@ public class SpecialTests : SceneTest
 	static LevelScene Started(int players = 1, bool mestre = false)
 	{
 		Level.Save(slot: 1, players: players, char1: 1, char2: 2);
+		PlayerPrefs.SetInt("P1_1_A_SPECIALS", 2);                     // carried over from level A
 		var s = Level.Build(mestre);
 		return s;
 	}
@@ -280,6 +281,7 @@ public class SpecialTests : SceneTest
 		Host.Run(6f);
 		Assert.NotEqual(PersonagemSrc.TState.NONE, r1.state);     // then comes in
 
+		int pontos = s.P1Src.pontos;
 		for (int i = 0; i < 10; i++) { boss.StartCoroutine(boss.Danos(s.P1)); Host.Step(); }
 		Assert.True(s.Mestre.morto);
 		Assert.False(s.Hud.hudmst.activeSelf);
@@ -289,6 +291,8 @@ public class SpecialTests : SceneTest
 		Host.Run(5f);
 		Assert.True(results.gameObject.activeSelf);
 		Assert.Equal("Reward $ 800", results.reward.text);
+		Assert.True(results.plrs1.activeSelf);                       // one player's panel
+		Assert.Equal(pontos + 800, PlayerPrefs.GetInt("P1_1_B_POINTS"));
 		Assert.Empty(Host.Errors);
 	}
 
