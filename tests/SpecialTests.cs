@@ -169,6 +169,7 @@ public class SpecialTests : SceneTest
 		s.Touch1.zones[3].Release();
 		Host.Run(0.5f);
 		Assert.Equal(1, p1.especiais);
+		Assert.True(esp.player_b.activeSelf && !esp.player_a.activeSelf);  // the gunner is not P1's character
 		Assert.True(s.Game.em_espec);
 		Assert.False(esp.Exec_Especial(s.P1));
 		Assert.False(idle.low.activeSelf);
@@ -358,6 +359,69 @@ public class SpecialTests : SceneTest
 		p2.transform.position = forte.mark.transform.position;
 		Host.Run(0.1f);
 		Assert.True(forte.mark == null);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void DirectBossTriggerGoesStraightToTheResults()
+	{
+		var s = Started(mestre: true);
+		var boss = Boss<GiradorSrc>(s, new Vector3(6, 0, 2));
+		s.Mestre.direto = true;
+		s.Mestre.cartaz = Poster().gameObject;
+		Make("Mestre_0").transform.position = new Vector3(2, 0, 1);
+		var results = Results(s);
+		Host.Run(8f);
+		BossTrigger(s);
+		Host.Run(0.5f);
+		Assert.True(s.Cam.GetComponent<CameraSrc>().free);
+		Assert.False(s.Cam.GetComponent<CameraSrc>().blockf.activeSelf);
+		Assert.False(s.Blacks.activeSelf);
+		Host.Run(3f);
+		Assert.False(s.Mestre.cartaz.activeSelf);                    // no poster, no boss
+		Assert.False(boss.gameObject.activeSelf);
+		Assert.True(s.P1.GetComponent<Animator>().GetBool("Win"));
+		Assert.True(results.gameObject.activeSelf);
+		Host.Run(1.5f);
+		Assert.Equal("Reward $ 800", results.reward.text);
+		Assert.False(s.Game.GetComponents<AudioSource>()[3].isPlaying);
+		Assert.Empty(Host.Errors);
+	}
+
+	// ---- advanced enemy (issue 3) ----
+
+	[Fact]
+	public void AdvancedEnemyFromAWaveDiesAfterTenHitsOnTheHudBar()
+	{
+		var s = Started();
+		var adv = Adv<GiradorSrc>("Girador", new Vector3(5, 0, 0));
+		var go = Make("CamSpawn1");
+		go.SetActive(false);
+		var spawn = go.AddComponent<CamSpawnSrc>();
+		spawn.inimigos = new System.Collections.Generic.List<SpawnSrc> { new SpawnSrc { inimigo = adv.gameObject, tempo = 0.5f, orda = 0 } };
+		go.SetActive(true);
+		Assert.False(adv.gameObject.activeSelf);                     // hidden until its wave
+		Host.Run(8f);
+		go.transform.position = s.CbCam.transform.position;
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		go.AddComponent<Rigidbody>().isKinematic = true;              // armed, as CameraSrc arms it
+		s.CbCam.AddComponent<SphereCollider>();
+		Host.Run(0.1f);
+		Assert.True(adv.gameObject.activeSelf);
+		Assert.Equal(PersonagemSrc.TState.NONE, adv.state);
+		Host.Run(0.6f);
+		Assert.Equal(PersonagemSrc.TState.INTRO, adv.state);
+		Assert.False(s.Hud.hudmst.activeSelf);                       // not a boss
+
+		for (int i = 0; i < 9; i++) { adv.StartCoroutine(adv.Danos(s.P1)); Host.Step(); }
+		Assert.True(s.Hud.fbar1.activeSelf);
+		Assert.Equal("Girador", s.Hud.nome_ini1.text);
+		Assert.Equal(adv.foto, s.Hud.foto_ini1.sprite);
+		Assert.Equal(10f, s.Hud.ibar1.value);
+		adv.StartCoroutine(adv.Danos(s.P1));
+		Host.Step();
+		Assert.Equal(0f, s.Hud.ibar1.value);
+		Assert.True(adv == null);
 		Assert.Empty(Host.Errors);
 	}
 }
