@@ -424,4 +424,44 @@ public class SpecialTests : SceneTest
 		Assert.True(adv == null);
 		Assert.Empty(Host.Errors);
 	}
+
+	// ---- rules the jobs rest on ----
+
+	[Fact]
+	public void SpecialInABossFightTakes35AndGivesTheBossBack()
+	{
+		var s = Started(mestre: true);
+		Especial(s, new Vector3(2, 0, 0));
+		var boss = Adv<MachadoSrc>("Machado", new Vector3(5, 0, 0), "Mestre");
+		Host.Run(8f);
+		boss.EnableAI(s.Mestre.gameObject);                            // as Introducao engages it
+		s.P1Src.Especial(true);
+		Host.Run(1f);
+		Assert.False(s.Hud.hudmst.activeSelf);
+		Assert.Equal(PersonagemSrc.TState.NONE, boss.state);         // frozen
+		Assert.True(boss.GetComponents<AudioSource>().All(a => a.mute));
+		Host.Run(6f);
+		Assert.Equal(65f, boss.health);
+		Assert.Equal(65f, s.Hud.mbar.value);
+		Assert.True(s.Hud.hudmst.activeSelf);
+		Assert.Equal(PersonagemSrc.TState.INTRO, boss.state);
+		Assert.Equal(2f, boss.GetComponent<NavMeshAgent>().speed);
+		Assert.False(s.Game.em_espec);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void NoSpecialWithoutSpecialsLeft()
+	{
+		var s = Started();
+		Especial(s, new Vector3(2, 0, 0));
+		Host.Run(8f);
+		s.P1Src.especiais = 0;
+		s.P1Src.Especial(true);
+		Host.Step();
+		Assert.False(s.Game.em_espec);
+		Assert.Null(FollowTargetExSrc.atual);
+		Assert.True(s.Touch1.zones[3].Hidden);                       // and the button is hidden
+		Assert.True(s.Game.control1.activeSelf);
+	}
 }
