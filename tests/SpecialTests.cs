@@ -136,13 +136,12 @@ public class SpecialTests : SceneTest
 		return f;
 	}
 
-	/// <summary>A level whose players have come in and got control (READY/GO over).</summary>
+	/// <summary>Level B built for slot 1 (player 1 is PlayerA with 2 specials from level A); 8 s more and READY/GO are over.</summary>
 	static LevelScene Started(int players = 1, bool mestre = false)
 	{
 		Level.Save(slot: 1, players: players, char1: 1, char2: 2);
-		PlayerPrefs.SetInt("P1_1_A_SPECIALS", 2);                     // carried over from level A
-		var s = Level.Build(mestre);
-		return s;
+		PlayerPrefs.SetInt("P1_1_A_SPECIALS", 2);
+		return Level.Build(mestre);
 	}
 
 	// ---- 1. special attack ----
