@@ -67,9 +67,10 @@ public class MestreSrc : MonoBehaviour {
 	public IEnumerator Introducao() {
 		game = GameObject.Find("Game").GetComponent<GameSrc>();
 		aud = GameObject.Find("Music").GetComponent<AudioSource>();
-		// The starting volume is saved so the fade-in in Update has a target; the level music
-		// then fades out from where it is.
+		// The starting volume is saved so the fade-in in Update has a target; the music then
+		// starts silent.
 		music_vol = aud.volume;
+		aud.volume = 0.0f;
 		if (direto) {
 			//Camera
 			game.cam.GetComponent<CameraSrc>().free = true;

@@ -238,7 +238,7 @@ public class SpecialTests : SceneTest
 		Assert.Equal("Machado", poster.nome.text);
 		Assert.Equal(boss.foto, poster.foto.sprite);
 		Assert.Equal("$ 800", poster.recompensa.text);
-		Assert.True(music.volume > 0.02f && music.volume < 0.12f);  // fading
+		Assert.Equal(0f, music.volume);  // the level music goes silent
 		Assert.True(anim.GetBool("Forward"));
 		Assert.True(s.P1Src.locked);
 		Assert.False(s.Game.control1.activeSelf);
