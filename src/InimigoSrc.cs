@@ -1470,8 +1470,8 @@ public class InimigoSrc:PersonagemSrc
     // HitRet clears the hit reaction after the timer (1 s, or 1.5 s for heavy hits).
     Invoke("HitRet",timer);
     }}
-    // Without dizziness, an enemy on a boat goes to ABOARD instead of IDLE.
-    if(!tontear){
+    // A killed enemy stays DIE. Else, without dizziness, one on a boat goes ABOARD, others IDLE.
+    if(state == TState.DIE){ }else if(!tontear){
     if(boat == null){
     ChangeState(TState.IDLE);
     }else{
