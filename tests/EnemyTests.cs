@@ -15,7 +15,10 @@ public class EnemyTests : SceneTest
 	{
 		Level.Save();
 		s = Level.Build();
+		// Targets within 2.5 of the world origin are not walked to: the fight happens further on.
 		s.Rbrn1.transform.position = new Vector3(10, 0, 0);
+		s.Starter.transform.position = new Vector3(13, 0, 0);
+		s.Starter.transform.rotation = Quaternion.LookRotation(Vector3.left);
 		Host.Run(1.1f);
 	}
 
@@ -60,35 +63,21 @@ public class EnemyTests : SceneTest
 	}
 
 	/// <summary>
-	/// A regular enemy as its prefab holds it: model "char01" (Animator, renderer, "audios" with ten
-	/// sources), "charLow", the sides Frt/Trz, the weapons, NavMeshAgent, body and colliders.
+	/// A regular enemy: the level's enemy prefab with what its prefab also holds for these jobs (the
+	/// CharacterController Die switches off, the sides placed ahead and behind, the pistol shot and
+	/// the dropped-weapon prefab), copied into the level at pos.
 	/// </summary>
 	static InimigoSrc Enemy(Vector3 pos, string weapon = null, string name = "Inimigo")
 	{
-		var e = new GameObject { name = name, tag = "Inimigo" };
-		e.SetActive(false);
-		e.transform.position = pos;
-		e.transform.rotation = Quaternion.LookRotation(Vector3.left);
-		var model = Child("char01", e);
-		model.AddComponent<Animator>();
-		Child("char01", model).AddComponent<SkinnedMeshRenderer>().materials = Slots(2);
-		Sounds(Child("audios", model), 10, "Enemy");
-		Child("charLow", e).AddComponent<Animator>();
-		var frt = Child("Frt", e); frt.transform.localPosition = new Vector3(0, 0, 0.3f);
-		var trz = Child("Trz", e); trz.transform.localPosition = new Vector3(0, 0, -0.3f);
-		var armados = new[] { "Knife", "Pistol" }.Select(w => Child(w, model, w == weapon)).ToList();
-		e.AddComponent<NavMeshAgent>();
-		e.AddComponent<Rigidbody>();
-		e.AddComponent<CapsuleCollider>();
-		e.AddComponent<CharacterController>();
-		var src = e.AddComponent<InimigoSrc>();
-		src.tipo = PersonagemSrc.TTipos.INI_A; src.nome = "Bandit";
-		src.models = new List<GameObject> { model }; src.armados = armados; src.sides = new List<GameObject> { frt, trz };
-		src.fotos = new List<Sprite> { Resources.Load<Sprite>("char01") };
-		src.cor = Resources.Load<Material>("Materials/Hit");
-		src.PtIni = Asset("PtIni"); src.tonto = Asset("Tonto"); src.dieEffect = Asset("DieFx"); src.impact = Asset("Impact");
+		var p = Level.EnemyPrefab("char01", "Bandit", weapon);
+		p.transform.Find("Frt").localPosition = new Vector3(0, 0, 0.3f);
+		p.transform.Find("Trz").localPosition = new Vector3(0, 0, -0.3f);
+		p.AddComponent<CharacterController>();
+		var src = p.GetComponent<InimigoSrc>();
 		src.tr_pistol = ShotPrefab("TiroPistol"); src.armas = ArmasPrefab();
-		return src;
+		var go = Object.Instantiate(p, pos, Quaternion.LookRotation(Vector3.left));
+		go.name = name;
+		return go.GetComponent<InimigoSrc>();
 	}
 
 	/// <summary>A spawn trigger holding the enemies, as the level places them; Spawns releases them.</summary>
@@ -102,18 +91,9 @@ public class EnemyTests : SceneTest
 		return cs;
 	}
 
-	static GameObject Starter(string name, Vector3 pos, Vector3 facing)
-	{
-		var st = new GameObject { name = name, tag = "Starter" };
-		st.transform.position = pos;
-		st.transform.rotation = Quaternion.LookRotation(facing);
-		return st;
-	}
-
 	[Fact]
 	public void RegularEnemyComesInWalksAtThePlayerAndPunches()
 	{
-		Starter("Starter1", new Vector3(13, 0, 0), Vector3.left);
 		var e = Enemy(new Vector3(15, 0, 0));
 		var cs = Spawn(e);
 		Host.Step();
