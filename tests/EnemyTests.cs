@@ -19,7 +19,7 @@ public class EnemyTests : SceneTest
 		s.Rbrn1.transform.position = new Vector3(10, 0, 0);
 		s.Starter.transform.position = new Vector3(13, 0, 0);
 		s.Starter.transform.rotation = Quaternion.LookRotation(Vector3.left);
-		Host.Run(1.1f);
+		Host.Run(4.5f);
 	}
 
 	static GameObject Asset(string name) => Host.Prefab(name);
@@ -91,19 +91,61 @@ public class EnemyTests : SceneTest
 		return cs;
 	}
 
-	[Fact]
-	public void RegularEnemyComesInWalksAtThePlayerAndPunches()
+	/// <summary>An enemy released by its spawn trigger (as CamSpawnSrc calls EnableAI).</summary>
+	InimigoSrc Released(Vector3 pos, string weapon = null)
 	{
-		var e = Enemy(new Vector3(15, 0, 0));
+		var e = Enemy(pos, weapon);
 		var cs = Spawn(e);
 		Host.Step();
 		cs.Spawns();
-		var anim = e.GetModel().GetComponent<Animator>();
-		for (int i = 0; i < 700; i++)
-		{
-			Host.Step();
-			if (i % 10 == 0) System.Console.WriteLine($"{Time.time:F2} {e.state} pp={P.transform.position} pl={(e.player==null?"null":e.player.name)} hit={anim.GetInteger("Hit")} dz={anim.GetBool("Dizzy")} dst={e.GetComponent<NavMeshAgent>().destination} v={e.GetComponent<NavMeshAgent>().velocity} sp={e.GetComponent<NavMeshAgent>().speed} pos={e.transform.position} h={Ps.health} F={anim.GetBool("Forward")} R={anim.GetBool("Run")} P={anim.GetBool("Punch")}");
-		}
-		foreach (var x in Host.Errors) System.Console.WriteLine(x);
+		Host.Step();
+		return e;
+	}
+
+	/// <summary>The player's blow: its hit box comes on at the target for a frame, as PlayerSrc.Golpe does.</summary>
+	void Strike(Component target)
+	{
+		Ps.golpe.transform.position = target.transform.position;
+		Ps.golpe.SetActive(true);
+		Host.Step();
+		Ps.golpe.SetActive(false);
+		Host.Step();
+	}
+
+	static TiroSrc[] Shots() => GameObject.FindGameObjectsWithTag("Tiro").Select(t => t.GetComponent<TiroSrc>()).ToArray();
+
+	static Animator Anim(InimigoSrc e) => e.GetModel().GetComponent<Animator>();
+
+	bool RunUntil(System.Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.02f) Host.Step();
+		return done();
+	}
+
+	[Fact]
+	public void RegularEnemyComesInWalksAtThePlayerAndPunches()
+	{
+		var e = Released(new Vector3(15, 0, 0));
+		Assert.True(RunUntil(() => Anim(e).GetBool("Forward"), 8));
+		Assert.True(RunUntil(() => Ps.health < 100, 8));
+		Assert.Equal(90, Ps.health);
+		Assert.True(Anim(e).GetBool("Punch"));
+		Assert.Equal(PersonagemSrc.TState.ATTACK, e.state);
+		Assert.InRange(e.transform.position.x, 10, 10.5f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ArmedEnemyShootsThePlayerInstead()
+	{
+		var e = Released(new Vector3(15, 0, 0), "Pistol");
+		Assert.True(RunUntil(() => Shots().Any(), 12));
+		var shot = Shots().Single();
+		Assert.Same(e.gameObject, shot.dono);
+		Assert.True(RunUntil(() => Ps.health < 100, 3));
+		Assert.Equal(90, Ps.health);
+		Assert.False(shot.GetComponent<Collider>().enabled);
+		Assert.False(Anim(e).GetBool("Punch"));
+		Assert.Empty(Host.Errors);
 	}
 }

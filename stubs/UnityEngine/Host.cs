@@ -304,7 +304,8 @@ namespace UnityEngine
 			{
 				bool entered = touching.Add(pair);
 				var (a, b) = pair;
-				if (Live(a) && Live(b)) Both(a, b, entered ? "OnTriggerEnter" : "OnTriggerStay");
+				// A collider switched off by an earlier callback of this frame gets no more.
+				if (Live(a) && Live(b) && a.enabled && b.enabled) Both(a, b, entered ? "OnTriggerEnter" : "OnTriggerStay");
 			}
 		}
 
