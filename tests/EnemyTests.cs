@@ -19,7 +19,8 @@ public class EnemyTests : SceneTest
 		s.Rbrn1.transform.position = new Vector3(10, 0, 0);
 		s.Starter.transform.position = new Vector3(13, 0, 0);
 		s.Starter.transform.rotation = Quaternion.LookRotation(Vector3.left);
-		Host.Run(4.5f);
+		Host.Run(1.1f);
+		Ps.golpe.tag = "Golpe";   // the player prefab's hit box, as the enemies know it
 	}
 
 	static GameObject Asset(string name) => Host.Prefab(name);
@@ -81,24 +82,24 @@ public class EnemyTests : SceneTest
 	}
 
 	/// <summary>A spawn trigger holding the enemies, as the level places them; Spawns releases them.</summary>
-	static CamSpawnSrc Spawn(params InimigoSrc[] enemies)
+	static CamSpawnSrc Spawn(InimigoSrc e, int orda = 0)
 	{
 		var go = new GameObject { name = "CamSpawn1" };
 		go.SetActive(false);
 		var cs = go.AddComponent<CamSpawnSrc>();
-		cs.inimigos = enemies.Select(e => new SpawnSrc { inimigo = e.gameObject }).ToList();
+		cs.inimigos = new List<SpawnSrc> { new SpawnSrc { inimigo = e.gameObject, orda = orda } };
 		go.SetActive(true);
 		return cs;
 	}
 
 	/// <summary>An enemy released by its spawn trigger (as CamSpawnSrc calls EnableAI).</summary>
-	InimigoSrc Released(Vector3 pos, string weapon = null)
+	InimigoSrc Released(Vector3 pos, string weapon = null, int orda = 0)
 	{
 		var e = Enemy(pos, weapon);
-		var cs = Spawn(e);
+		var cs = Spawn(e, orda);
 		Host.Step();
 		cs.Spawns();
-		Host.Step();
+		Assert.True(RunUntil(() => e.state != PersonagemSrc.TState.NONE, 1));
 		return e;
 	}
 
@@ -146,6 +147,76 @@ public class EnemyTests : SceneTest
 		Assert.Equal(90, Ps.health);
 		Assert.False(shot.GetComponent<Collider>().enabled);
 		Assert.False(Anim(e).GetBool("Punch"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void PlayerBlowsGiveHitReactionsAKnockdownAndDizziness()
+	{
+		var e = Released(new Vector3(10.4f, 0, 0));
+		for (int i = 1; i <= 4; i++)
+		{
+			Strike(e);
+			Assert.Equal(i, Anim(e).GetInteger("Hit"));
+			Host.Run(0.4f);
+		}
+		Assert.Equal(60, e.health);
+		for (int i = 0; i < 3; i++) { Strike(e); Host.Run(0.4f); }
+		Assert.Equal(3, Anim(e).GetInteger("Hit"));
+		Assert.Null(e.m_tonto);
+
+		Ps.Pular(true);
+		Host.Step();
+		Strike(e);
+		Assert.Equal(20, e.health);
+		Assert.Equal(5, Anim(e).GetInteger("Hit"));
+		Assert.Equal(PersonagemSrc.TState.DIZZY, e.state);
+		Assert.True(Anim(e).GetBool("Dizzy"));
+		Host.Run(1.6f);
+		Assert.NotNull(e.m_tonto);
+		Assert.Same(e.transform, e.m_tonto.transform.parent);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void KilledEnemyDiesCreditsThePlayerDropsItsWeaponLeavesItsWaveAndIsRemoved()
+	{
+		var e = Released(new Vector3(10.4f, 0, 0), "Knife", orda: 1);
+		e.gerar = true;
+		Assert.Equal(1, s.Game.ordas);
+		for (int i = 0; i < 10; i++) { Strike(e); Host.Run(0.4f); }
+		Assert.Equal(0, e.health);
+		Assert.Equal(PersonagemSrc.TState.DIE, e.state);
+		Assert.True(Anim(e).GetBool("Die"));
+		Assert.Equal(300, Ps.pontos);
+		Host.Run(3f);
+		var drop = Physics.OverlapSphere(e.transform.position, 0.3f).Select(c => c.GetComponent<ArmasSrc>()).Single(a => a != null);
+		Assert.Equal("Knife", drop.nome);
+		Assert.Equal(1, drop.arma);
+		Assert.NotNull(e);
+		Host.Run(1f);
+		Assert.True(e == null);
+		Assert.Equal(0, s.Game.ordas);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void EnemyOnABoatGoesAboardAfterAHit()
+	{
+		var boat = Make("Boat");
+		boat.transform.position = new Vector3(12, 0, 0);
+		var e = Enemy(new Vector3(12, 0, 0));
+		e.boat = boat;
+		e.clamped = true;   // no navigation on the water: it stands on the boat
+		Host.Step();
+		e.EnableAI(null);
+		Host.Run(0.5f);
+		Assert.Equal(PersonagemSrc.TState.WAIT, e.state);
+		Assert.Equal(11.4f, e.transform.position.x, 3);
+		Strike(e);
+		Assert.Equal(PersonagemSrc.TState.ABOARD, e.state);
+		Host.Run(2.5f);
+		Assert.InRange(e.transform.position.x, 10.3f, 10.5f);
 		Assert.Empty(Host.Errors);
 	}
 }
