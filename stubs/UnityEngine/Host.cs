@@ -265,7 +265,7 @@ namespace UnityEngine
 		/// <summary>Ends every object of the scene (prefab assets stay).</summary>
 		internal static void EndScene()
 		{
-			foreach (var go in objects.ToArray()) if (!go.destroyed && !go.transform.root.gameObject.asset) DestroyNow(go);
+			foreach (var go in objects.ToArray()) if (!go.transform.root.gameObject.asset) DestroyNow(go);
 			destroys.Clear();
 		}
 
@@ -304,7 +304,6 @@ namespace UnityEngine
 			{
 				bool entered = touching.Add(pair);
 				var (a, b) = pair;
-				// A collider switched off by an earlier callback of this frame gets no more.
 				if (Live(a) && Live(b) && a.enabled && b.enabled) Both(a, b, entered ? "OnTriggerEnter" : "OnTriggerStay");
 			}
 		}
