@@ -219,4 +219,72 @@ public class EnemyTests : SceneTest
 		Assert.InRange(e.transform.position.x, 10.3f, 10.5f);
 		Assert.Empty(Host.Errors);
 	}
+
+	static Renderer Mesh(GameObject on, int slots) { var r = on.AddComponent<MeshRenderer>(); r.materials = Slots(slots); return r; }
+
+	/// <summary>The four Starter marks riders pair up (1 with 3, 2 with 4).</summary>
+	static void Starters(float x)
+	{
+		for (int i = 1; i <= 4; i++)
+		{
+			var st = Make("Starter" + i, null, "Starter");
+			st.transform.position = new Vector3(i <= 2 ? x : x + 6, 0, i % 2 == 1 ? 1 : -1);
+			st.transform.rotation = Quaternion.LookRotation(i <= 2 ? Vector3.right : Vector3.left);
+		}
+	}
+
+	/// <summary>
+	/// A rider as its prefab holds it: under its parent, the rider (NavMeshAgent, kinematic body,
+	/// collider, six sounds) with the horse and horseman animators, rifle, aiming rifle and flash.
+	/// </summary>
+	static CavaleiroSrc Rider(Vector3 pos, string nome = "Rider")
+	{
+		var root = Make("Cavaleiro");
+		var r = Child("Rider", root, false);
+		r.tag = "InimigoAdv";
+		r.transform.position = pos;
+		var horse = Child("Horse", r); horse.AddComponent<Animator>();
+		var man = Child("Horseman", r); man.AddComponent<Animator>();
+		var aim = Child("RifleAim", man); aim.transform.localPosition = new Vector3(0, 0.3f, 0);
+		r.AddComponent<NavMeshAgent>();
+		r.AddComponent<Rigidbody>().isKinematic = true;
+		r.AddComponent<BoxCollider>();
+		Sounds(r, 6, "Rider");
+		var c = r.AddComponent<CavaleiroSrc>();
+		c.clamp = true; c.nome = nome; c.foto = Resources.Load<Sprite>("Fotos/" + nome);
+		c.horse = horse; c.horseman = man; c.rifle = Child("Rifle", man); c.rifle_aim = aim;
+		c.flash = Child("Flash", aim, false);
+		c.tiro = ShotPrefab("TiroRifle"); c.impact = Asset("Impact");
+		c.cor = Resources.Load<Material>("Materials/Hit");
+		c.rnd01 = Mesh(horse, 2); c.rnd02 = Mesh(man, 2); c.rnd03 = Mesh(aim, 2);
+		r.SetActive(true);
+		return c;
+	}
+
+	[Fact]
+	public void RiderTrotsToAStarterShootsAndDiesUnderTenBlows()
+	{
+		Starters(20);
+		var c = Rider(new Vector3(18, 0, 1.5f));
+		Host.Step();
+		c.EnableAI(null);
+		Assert.True(RunUntil(() => c.horse.GetComponent<Animator>().GetBool("Trot"), 3.5f));
+		Assert.True(RunUntil(() => Shots().Any(), 6));
+		Assert.InRange((c.transform.position - new Vector3(20.5f, 0, 1)).magnitude, 0, 0.85f);
+		Assert.Same(c.gameObject, Shots()[0].dono);
+		Assert.True(c.horseman.GetComponent<Animator>().GetBool("Shoot"));
+
+		Strike(c);
+		Assert.Equal(90, c.health);
+		Assert.True(s.Hud.fbar1.activeSelf);
+		Assert.Equal(90, s.Hud.ibar1.value);
+		Assert.Equal("Rider", s.Hud.nome_ini1.text);
+		for (int i = 0; i < 9; i++) Strike(c);
+		Assert.True(c.morto);
+		Assert.True(c.horseman.GetComponent<Animator>().GetBool("Die"));
+		var root = c.transform.parent.gameObject;
+		Host.Run(8);
+		Assert.True(root == null);
+		Assert.Empty(Host.Errors);
+	}
 }
