@@ -287,4 +287,66 @@ public class EnemyTests : SceneTest
 		Assert.True(root == null);
 		Assert.Empty(Host.Errors);
 	}
+
+	/// <summary>
+	/// A drone as its prefab holds it: under its parent, the drone (NavMeshAgent, kinematic body, a
+	/// collider reaching the ground, five sounds) with its animated model, gun, flash and rotors.
+	/// </summary>
+	static VoadorSrc Drone(Vector3 pos, List<GameObject> pontos, string nome = "Drone")
+	{
+		var root = Make("Drone");
+		var d = Child("Voador", root, false);
+		d.tag = "InimigoAdv";
+		d.transform.position = pos;
+		var model = Child("Model", d); model.AddComponent<Animator>();
+		var arma = Child("Arma", d); arma.AddComponent<AudioSource>();
+		d.AddComponent<NavMeshAgent>();
+		d.AddComponent<Rigidbody>().isKinematic = true;
+		d.AddComponent<BoxCollider>().size = new Vector3(1, 2.4f, 1);
+		Sounds(d, 5, "Drone");
+		var v = d.AddComponent<VoadorSrc>();
+		v.clamp = true; v.nome = nome; v.foto = Resources.Load<Sprite>("Fotos/" + nome);
+		v.model = model; v.arma = arma; v.flash = Child("Flash", arma, false);
+		v.helice1 = Child("Helice1", d); v.helice2 = Child("Helice2", d); v.smoke = Child("Smoke", d);
+		v.tiro = ShotPrefab("TiroDrone"); v.impact = Asset("Impact"); v.splat = Asset("Splat");
+		v.cor = Resources.Load<Material>("Materials/Hit");
+		v.rnd01 = Mesh(model, 2); v.rnd02 = Mesh(Child("Body", model), 3);
+		v.pontos = pontos;
+		d.SetActive(true);
+		return v;
+	}
+
+	static List<GameObject> Points(float x) => Enumerable.Range(0, 4).Select(i =>
+	{
+		var p = Make("Ponto" + i);
+		p.transform.position = new Vector3(x + (i / 2) * 3, 0, i % 2 == 0 ? 1 : -1);
+		return p;
+	}).ToList();
+
+	[Fact]
+	public void DroneRisesFliesBetweenItsPointsDropsFiresABurstAndDiesUnderTenBlows()
+	{
+		var pontos = Points(12);
+		var v = Drone(pontos[0].transform.position, pontos);
+		Host.Step();
+		v.EnableAI(null);
+		Assert.True(RunUntil(() => v.alt == 10, 6));
+		Assert.True(RunUntil(() => Shots().Any(), 8));
+		Assert.Equal(0, v.alt);
+		Assert.Same(v.gameObject, Shots()[0].dono);
+		var at = new Vector3(v.transform.position.x, 0, v.transform.position.z);
+		Assert.Contains(pontos.Skip(1), p => (p.transform.position - at).magnitude < 0.3f);
+		Assert.True(RunUntil(() => v.flash.activeSelf, 0.3f));
+
+		Strike(v);
+		Assert.Equal(90, v.health);
+		Assert.Equal(90, s.Hud.ibar1.value);
+		Assert.Equal("Drone", s.Hud.nome_ini1.text);
+		for (int i = 0; i < 9; i++) Strike(v);
+		Assert.True(v.morto);
+		var root = v.transform.parent.gameObject;
+		Host.Run(4);
+		Assert.True(root == null);
+		Assert.Empty(Host.Errors);
+	}
 }
