@@ -452,9 +452,9 @@ public class InimigoSrc:PersonagemSrc
     //Mudar estado
     public void ChangeState(TState stt)
     {
-        // DIZZY and LIFTED are sticky here. To leave them, state must be written directly, as the
-        // DIZZY case and Hit do.
-        if(state != TState.DIZZY && state != TState.LIFTED){
+        // DIZZY, LIFTED and DIE are sticky here. To leave the first two, state must be written
+        // directly, as the DIZZY case and Hit do; a killed enemy stays DIE.
+        if(state != TState.DIZZY && state != TState.LIFTED && state != TState.DIE){
         state = stt;
         }
     }
@@ -1470,8 +1470,8 @@ public class InimigoSrc:PersonagemSrc
     // HitRet clears the hit reaction after the timer (1 s, or 1.5 s for heavy hits).
     Invoke("HitRet",timer);
     }}
-    // A killed enemy stays DIE. Else, without dizziness, one on a boat goes ABOARD, others IDLE.
-    if(state == TState.DIE){ }else if(!tontear){
+    // Without dizziness, an enemy on a boat goes to ABOARD instead of IDLE.
+    if(!tontear){
     if(boat == null){
     ChangeState(TState.IDLE);
     }else{

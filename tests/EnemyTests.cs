@@ -349,4 +349,210 @@ public class EnemyTests : SceneTest
 		Assert.True(root == null);
 		Assert.Empty(Host.Errors);
 	}
+
+	/// <summary>A snake or wolf as its prefab holds it: Animator, NavMeshAgent, body, collider, sounds.</summary>
+	static T Animal<T>(string tag, Vector3 pos, int sounds) where T : MonoBehaviour
+	{
+		var a = Make(tag, null, tag);
+		a.transform.position = pos;
+		a.transform.rotation = Quaternion.LookRotation(Vector3.left);
+		a.AddComponent<Animator>();
+		a.AddComponent<NavMeshAgent>();
+		a.AddComponent<Rigidbody>().isKinematic = true;
+		a.AddComponent<SphereCollider>().radius = 0.3f;
+		Sounds(a, sounds, tag);
+		return a.AddComponent<T>();
+	}
+
+	/// <summary>A shot the player fired, where it meets its target.</summary>
+	void Shoot(Component target)
+	{
+		var t = Object.Instantiate(ShotPrefab("TiroPlayer"), target.transform.position + Vector3.up * 0.3f, Quaternion.identity);
+		t.GetComponent<TiroSrc>().dono = P;
+		Host.Step();
+	}
+
+	[Fact]
+	public void SnakeLungesChasesAndBitesThenRunsHomeWhenHit()
+	{
+		var snake = Animal<SnakeSrc>("Snake", new Vector3(12.5f, 0, 0.5f), 4);
+		var anim = snake.GetComponent<Animator>();
+		Host.Run(2.6f);
+		Assert.Equal("intro", snake.state);
+		Assert.Equal(12.5f, snake.transform.position.x, 3);
+		Assert.True(RunUntil(() => anim.GetBool("Run"), 0.3f));
+		Assert.True(RunUntil(() => Ps.health < 100, 8));
+		Assert.Equal(90, Ps.health);
+		Assert.True(anim.GetBool("Attack"));
+		Strike(snake);
+		Assert.Equal("runaway", snake.state);
+		var home = new Vector3(12.5f, 0, 0.5f);
+		Assert.True(RunUntil(() => (snake.transform.position - home).magnitude < 0.01f, 5));
+		Assert.True(RunUntil(() => snake == null, 1));
+		Assert.Equal(90, Ps.health);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void WolfBitesThenAShotSendsItHome()
+	{
+		var wolf = Animal<WolfSrc>("Wolf", new Vector3(12.5f, 0, -0.5f), 6);
+		var anim = wolf.GetComponent<Animator>();
+		Assert.True(RunUntil(() => Ps.health < 100, 11));
+		Assert.Equal(90, Ps.health);
+		Assert.True(anim.GetBool("Attack1") || anim.GetBool("Attack2"));
+		Shoot(wolf);
+		Assert.True(anim.GetBool("Hit"));
+		Assert.True(RunUntil(() => wolf == null, 5));
+		Assert.Equal(90, Ps.health);
+		Assert.Empty(Host.Errors);
+	}
+
+	static T Charger<T>(string tag, string clip, Vector3 pos, Vector3 dir, int sounds) where T : MonoBehaviour
+	{
+		var a = Make(tag, null, tag);
+		a.transform.position = pos;
+		a.AddComponent<Animation>()[clip].time = 0;
+		Sounds(a, sounds, tag);
+		Trigger<SphereCollider>(a).radius = 0.2f;
+		var c = a.AddComponent<T>();
+		if (c is BatSrc b) { b.wait = 1; b.direction = dir; }
+		if (c is BuffaloSrc f) { f.wait = 1; f.direction = dir; }
+		return c;
+	}
+
+	[Fact]
+	public void BatFliesAfterItsWaitHurtsThePlayerOnceAndIsRemovedPastItsRange()
+	{
+		var bat = Charger<BatSrc>("Bat", "Bat_flying", new Vector3(10, 0.3f, 2), Vector3.back, 1);
+		Host.Run(0.9f);
+		Assert.Equal(2, bat.transform.position.z, 3);
+		Assert.True(RunUntil(() => Ps.health < 100, 2));
+		Host.Run(0.5f);
+		Assert.Equal(85, Ps.health);
+		Assert.Equal("flying", bat.state);
+		Assert.True(RunUntil(() => bat == null, 4));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void BuffaloRunsThroughAnEnemyKillingItThenHurtsThePlayer()
+	{
+		var e = Released(new Vector3(10, 0, 1.5f));
+		var buffalo = Charger<BuffaloSrc>("Buffalo", "wolf_run", new Vector3(10, 0, 4), Vector3.back, 2);
+		Assert.True(RunUntil(() => e.state == PersonagemSrc.TState.DIE, 2.5f));
+		Assert.Equal(0, e.health);
+		Assert.True(RunUntil(() => Ps.health < 100, 1));
+		Assert.Equal(0, Ps.health);
+		Assert.True(RunUntil(() => buffalo == null, 5));
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>A dynamite stick as its prefab holds it: the stick model, a body, a small trigger, the fuse sound.</summary>
+	static GameObject DynamitePrefab()
+	{
+		var d = Asset("Dinamite");
+		d.tag = "Dinamite";
+		var stick = Child("Dinamite", d);
+		var exp = Asset("Explosao");
+		Child("light", exp).AddComponent<Light>().enabled = false;
+		stick.AddComponent<AudioSource>();
+		d.AddComponent<Rigidbody>();
+		Trigger<SphereCollider>(d).radius = 0.05f;
+		d.AddComponent<AudioSource>();
+		var src = d.AddComponent<DinamiteSrc>();
+		src.dinamite = stick; src.explosao = exp;
+		return d;
+	}
+
+	[Fact]
+	public void ThrowerStartsThrowingWhenAPlayerEntersItsTrigger()
+	{
+		var t = Make("Dinamiter");
+		t.transform.position = new Vector3(14, 0, 0);
+		t.transform.rotation = Quaternion.LookRotation(Vector3.left);
+		var anim = t.AddComponent<Animator>();
+		Sounds(t, 2, "Dinamiter");
+		Trigger<SphereCollider>(t).radius = 2;
+		t.AddComponent<DinamiterSrc>().dinamite = DynamitePrefab();
+		Host.Run(3);
+		Assert.False(anim.GetBool("Wake"));
+		P.transform.position = new Vector3(12, 0, 0);
+		Host.Run(1.1f);
+		Assert.True(anim.GetBool("Wake"));
+		Assert.True(RunUntil(() => GameObject.FindGameObjectsWithTag("Dinamite").Any(), 1));
+		var stick = GameObject.FindGameObjectsWithTag("Dinamite").Single();
+		Assert.True(anim.GetBool("Throw"));
+		Assert.True(stick.GetComponent<Rigidbody>().velocity.x < 0);
+		Assert.Equal(0.8f, stick.transform.position.y, 3);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void DynamiteBlastHurtsPlayersAndEnemiesInReachOnceEachSkippingTheDead()
+	{
+		var dead = Released(new Vector3(10.5f, 0, 0.5f));
+		dead.gameObject.AddComponent<BoxCollider>();   // its body box: still there when Die has switched the others off
+		for (int i = 0; i < 10; i++) { Strike(dead); Host.Run(0.4f); }
+		Assert.Equal(PersonagemSrc.TState.DIE, dead.state);
+		Object.Instantiate(DynamitePrefab(), new Vector3(10.5f, 0, 0), Quaternion.identity);
+		Host.Run(0.7f);
+		var alive = Released(new Vector3(11, 0, 0));      // both still stand where they came in
+		var far = Released(new Vector3(12.5f, 0, 0));
+		Host.Run(1.4f);
+		Assert.Equal(100, Ps.health);   // the fuse burns 2.5 s of game time (time scale 1.1)
+		Host.Run(0.15f);
+		Assert.Equal(35, Ps.health);
+		Assert.Equal(35, alive.health);
+		Assert.Equal(100, far.health);
+		Assert.Equal(PersonagemSrc.TState.DIE, dead.state);
+		Assert.Equal(300, Ps.pontos);
+		Assert.Equal("Player", P.tag);
+		Assert.Equal("Inimigo", alive.tag);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ShotBarrelBlowsUpAndTheKillIsCreditedToTheShooter()
+	{
+		var barrel = Make("Barril", null, "Explosive");
+		barrel.transform.position = new Vector3(12, 0, 0);
+		var model = Child("Barril", barrel);
+		Trigger<SphereCollider>(barrel).radius = 0.3f;
+		barrel.AddComponent<AudioSource>();
+		var src = barrel.AddComponent<ExplosivoSrc>();
+		src.barril = model; src.explosao = Asset("Explosao");
+		var e = Released(new Vector3(12.6f, 0, 0));
+		Shoot(barrel.transform);
+		Assert.Same(P, src.dono);
+		Assert.False(model.activeSelf);
+		Host.Run(0.25f);
+		Assert.Equal(PersonagemSrc.TState.DIE, e.state);
+		Assert.Equal(300, Ps.pontos);
+		Assert.Equal(100, Ps.health);
+		Host.Run(3);
+		Assert.True(barrel == null);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TrapSnapsOnceOnThePlayerAndIsRemoved()
+	{
+		var trap = Make("Armadilha", null, "Armadilha");
+		trap.transform.position = new Vector3(12, 0, 0);
+		var jaws = Child("Trap", trap).AddComponent<Animator>();
+		Trigger<BoxCollider>(trap).size = new Vector3(0.4f, 0.4f, 0.4f);
+		trap.AddComponent<AudioSource>();
+		trap.AddComponent<ArmadilhaSrc>().trap = jaws.gameObject;
+		Host.Run(0.5f);
+		Assert.Equal(100, Ps.health);
+		P.transform.position = new Vector3(11.8f, 0, 0);
+		Host.Step();
+		Assert.Equal(75, Ps.health);
+		Assert.True(jaws.GetBool("Armar"));
+		Host.Run(0.5f);
+		Assert.Equal(75, Ps.health);
+		Assert.True(RunUntil(() => trap == null, 2.1f));
+		Assert.Empty(Host.Errors);
+	}
 }
