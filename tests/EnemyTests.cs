@@ -555,4 +555,52 @@ public class EnemyTests : SceneTest
 		Assert.True(RunUntil(() => trap == null, 2.1f));
 		Assert.Empty(Host.Errors);
 	}
+
+	/// <summary>The results panel (inactive until the boss is beaten): a child for each field CompletoSrc reads.</summary>
+	GameObject ResultsPanel()
+	{
+		var panel = Make("Completo");
+		panel.SetActive(false);
+		var src = panel.AddComponent<CompletoSrc>();
+		foreach (var f in typeof(CompletoSrc).GetFields())
+		{
+			var go = Make(f.Name, panel);
+			f.SetValue(src, f.FieldType == typeof(GameObject) ? go
+				: f.FieldType == typeof(UnityEngine.UI.Text) ? go.AddComponent<UnityEngine.UI.Text>() : (object)go.AddComponent<UnityEngine.UI.Image>());
+		}
+		return s.Game.completo = panel;
+	}
+
+	[Fact]
+	public void BossRiderFollowsTheBossBarAndItsDeathEndsInTheResultsPanel()
+	{
+		Starters(20);
+		var c = Rider(new Vector3(18, 0, 1.5f), "Boss");
+		c.gameObject.SetActive(false);
+		s.Mestre.inimigo = c.gameObject;
+		s.Mestre.gameObject.SetActive(true);
+		Make("Mestre_0").transform.position = P.transform.position + new Vector3(0.05f, 0, 0);
+		var results = ResultsPanel();
+		var poster = s.Mestre.cartaz = Make("Cartaz");
+		poster.SetActive(false);
+		var cartaz = poster.AddComponent<CartazSrc>();
+		cartaz.foto = Make("Foto", poster).AddComponent<UnityEngine.UI.Image>();
+		cartaz.nome = Make("Nome", poster).AddComponent<UnityEngine.UI.Text>();
+		cartaz.recompensa = Make("Recompensa", poster).AddComponent<UnityEngine.UI.Text>();
+		s.Mestre.StartCoroutine(s.Mestre.Introducao());   // as the boss's camera trigger starts it
+		Assert.True(RunUntil(() => s.Hud.hudmst.activeSelf && s.Hud.gameObject.activeSelf, 15));
+		Assert.Same(s.Mestre.gameObject, c.mestre);
+		Assert.Equal(100, s.Hud.mbar.value);
+		Assert.Equal("Boss", s.Hud.nome_m.text);
+		Assert.True(RunUntil(() => Shots().Any(), 15));   // in its cycle: in, to a Starter, a shot
+		Strike(c);
+		Assert.Equal(90, s.Hud.mbar.value);
+		for (int i = 0; i < 9; i++) Strike(c);
+		Assert.True(s.Mestre.morto);
+		Assert.True(s.Game.complete);
+		Assert.False(s.Hud.hudmst.activeSelf);
+		Assert.True(RunUntil(() => results.activeSelf, 20));
+		Assert.Equal(1, Time.timeScale);
+		Assert.Empty(Host.Errors);
+	}
 }
