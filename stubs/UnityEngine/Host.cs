@@ -265,7 +265,7 @@ namespace UnityEngine
 		/// <summary>Ends every object of the scene (prefab assets stay).</summary>
 		internal static void EndScene()
 		{
-			foreach (var go in objects.ToArray()) if (!go.transform.root.gameObject.asset) DestroyNow(go);
+			foreach (var go in objects.ToArray()) if (!go.destroyed && !go.transform.root.gameObject.asset) DestroyNow(go);
 			destroys.Clear();
 		}
 
