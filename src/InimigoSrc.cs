@@ -452,9 +452,9 @@ public class InimigoSrc:PersonagemSrc
     //Mudar estado
     public void ChangeState(TState stt)
     {
-        // DIZZY and LIFTED are sticky here. To leave them, state must be written directly, as the
-        // DIZZY case and Hit do.
-        if(state != TState.DIZZY && state != TState.LIFTED){
+        // DIZZY, LIFTED and DIE are sticky here. To leave the first two, state must be written
+        // directly, as the DIZZY case and Hit do; a killed enemy stays DIE.
+        if(state != TState.DIZZY && state != TState.LIFTED && state != TState.DIE){
         state = stt;
         }
     }
