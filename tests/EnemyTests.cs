@@ -20,7 +20,6 @@ public class EnemyTests : SceneTest
 		s.Starter.transform.position = new Vector3(13, 0, 0);
 		s.Starter.transform.rotation = Quaternion.LookRotation(Vector3.left);
 		Host.Run(1.1f);
-		Ps.golpe.tag = "Golpe";   // the player prefab's hit box, as the enemies know it
 	}
 
 	static GameObject Asset(string name) => Host.Prefab(name);
@@ -73,7 +72,6 @@ public class EnemyTests : SceneTest
 		var p = Level.EnemyPrefab("char01", "Bandit", weapon);
 		p.transform.Find("Frt").localPosition = new Vector3(0, 0, 0.3f);
 		p.transform.Find("Trz").localPosition = new Vector3(0, 0, -0.3f);
-		p.AddComponent<CharacterController>();
 		var src = p.GetComponent<InimigoSrc>();
 		src.tr_pistol = ShotPrefab("TiroPistol"); src.armas = ArmasPrefab();
 		var go = Object.Instantiate(p, pos, Quaternion.LookRotation(Vector3.left));

@@ -286,6 +286,7 @@ public static class Level
 		src.pistol_l = Child("PistolL", p, false); src.rifle_l = Child("RifleL", p, false); src.sgun_l = Child("ShotgunL", p, false);
 		src.leftTrail = Child("LeftTrail", p, false); src.rightTrail = Child("RightTrail", p, false); src.footTrail = Child("FootTrail", p, false);
 		src.golpe = Child("Golpe", p, false);
+		src.golpe.tag = "Golpe";
 		var hit = src.golpe.AddComponent<SphereCollider>(); hit.isTrigger = true; hit.radius = 0.2f;
 		src.snd_fl_kick = Resources.Load<AudioClip>("Sfx/FlKick");
 		p.AddComponent<Animator>();
@@ -312,7 +313,7 @@ public static class Level
 	/// A regular enemy's prefab asset, as it holds InimigoSrc: the model child (active, with an
 	/// Animator, the mesh "&lt;model&gt;/&lt;model&gt;" with a two-slot renderer and "&lt;model&gt;/audios" with
 	/// 10 AudioSources), "charLow" with an Animator, an optional weapon (Knife, Wood, Pistol, ...)
-	/// in armados, the side markers, NavMeshAgent, kinematic Rigidbody, a trigger CapsuleCollider
+	/// in armados, the side markers, NavMeshAgent, CharacterController, kinematic Rigidbody, a trigger CapsuleCollider
 	/// and tag "Inimigo". fotos holds a sprite named as the model.
 	/// </summary>
 	public static GameObject EnemyPrefab(string model = "char01", string nome = "Bandit", string weapon = null)
@@ -343,6 +344,7 @@ public static class Level
 		foreach (var w in armados) w.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sfx/" + weapon);
 		p.transform.Find("charLow").gameObject.AddComponent<Animator>();
 		p.AddComponent<NavMeshAgent>();
+		p.AddComponent<CharacterController>();
 		p.AddComponent<Rigidbody>().isKinematic = true;
 		p.AddComponent<CapsuleCollider>().isTrigger = true;
 		return p;

@@ -18,11 +18,7 @@ public class PlayerTests : SceneTest
 	{
 		Level.Save(slot: 1, players: players, char1: 1, char2: 2);
 		s = Level.Build();
-		foreach (var p in s.Game.players)
-		{
-			p.transform.Find("Golpe").gameObject.tag = "Golpe";
-			p.GetComponent<PlayerSrc>().armas = WeaponPrefab();
-		}
+		foreach (var p in s.Game.players) p.GetComponent<PlayerSrc>().armas = WeaponPrefab();
 		before?.Invoke(s);
 		Host.Run(6f);
 		return s;
@@ -81,7 +77,6 @@ public class PlayerTests : SceneTest
 	static InimigoSrc Enemy(Vector3 pos, PersonagemSrc.TTipos tipo = PersonagemSrc.TTipos.INI_A, string name = "Inimigo")
 	{
 		var src = Level.Enemy(pos, name: name);
-		src.gameObject.AddComponent<CharacterController>();  // Die and Throw use it
 		src.tipo = tipo;
 		Host.Step();
 		src.state = PersonagemSrc.TState.WAIT;

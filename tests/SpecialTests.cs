@@ -41,14 +41,6 @@ public class SpecialTests : SceneTest
 		return a;
 	}
 
-	/// <summary>A regular enemy of the level, with the CharacterController its Die switches off.</summary>
-	static InimigoSrc Foe(Vector3 pos, int orda, string name)
-	{
-		var e = Level.Enemy(pos, orda, name);
-		e.gameObject.AddComponent<CharacterController>();
-		return e;
-	}
-
 	/// <summary>The wanted poster (inactive): CartazSrc with photo, name and reward.</summary>
 	static CartazSrc Poster()
 	{
@@ -151,8 +143,8 @@ public class SpecialTests : SceneTest
 	{
 		var s = Started();
 		var esp = Especial(s, new Vector3(2, 0, 0));
-		var engaged = Foe(new Vector3(3, 0, 0.5f), 0, "Inimigo1");
-		var idle = Foe(new Vector3(6, 0, 0), 0, "Inimigo2");
+		var engaged = Level.Enemy(new Vector3(3, 0, 0.5f), 0, "Inimigo1");
+		var idle = Level.Enemy(new Vector3(6, 0, 0), 0, "Inimigo2");
 		var adv = Adv<MachadoSrc>("Machado", new Vector3(4, 0, 0));
 		var advIdle = Adv<ProtegidoSrc>("Protegido", new Vector3(7, 0, 0));
 		Host.Run(8f);
@@ -220,8 +212,8 @@ public class SpecialTests : SceneTest
 		var mark = Make("Mestre_0");
 		mark.transform.position = new Vector3(3, 0, 1);
 		// Reinforcements as the scene holds them (their own wave field unset): waves 0 and 1.
-		var r0 = Foe(new Vector3(7, 0, 0), 0, "Reforco0");
-		var r1 = Foe(new Vector3(8, 0, 0), 0, "Reforco1");
+		var r0 = Level.Enemy(new Vector3(7, 0, 0), 0, "Reforco0");
+		var r1 = Level.Enemy(new Vector3(8, 0, 0), 0, "Reforco1");
 		r0.gameObject.SetActive(false); r1.gameObject.SetActive(false);
 		s.Mestre.inimigos.Add(new SpawnSrc { inimigo = r0.gameObject, tempo = 0.5f, orda = 0 });
 		s.Mestre.inimigos.Add(new SpawnSrc { inimigo = r1.gameObject, tempo = 0.5f, orda = 1 });
@@ -308,9 +300,9 @@ public class SpecialTests : SceneTest
 		var crouch = Make("Crouch", null, "AnimSet");                 // p2 stands on a crouch spot
 		crouch.transform.position = p2.transform.position;
 		crouch.AddComponent<BoxCollider>().isTrigger = true;
-		var near = Foe(p1.transform.position + new Vector3(2, 0, 1.5f), 0, "Inimigo1");
-		var dizzy = Foe(p1.transform.position + new Vector3(2, 0, -1.5f), 0, "Inimigo2");
-		var far = Foe(p1.transform.position + new Vector3(6, 0, 0), 0, "Inimigo3");
+		var near = Level.Enemy(p1.transform.position + new Vector3(2, 0, 1.5f), 0, "Inimigo1");
+		var dizzy = Level.Enemy(p1.transform.position + new Vector3(2, 0, -1.5f), 0, "Inimigo2");
+		var far = Level.Enemy(p1.transform.position + new Vector3(6, 0, 0), 0, "Inimigo3");
 		far.clamped = true;                                            // stands where it is
 		Host.Step();
 		near.EnableAI(null); dizzy.EnableAI(null); far.EnableAI(null);
