@@ -1408,6 +1408,7 @@ public class InimigoSrc:PersonagemSrc
     outro.GetComponent<Animator>().SetFloat("Punch",punch_nro);
     punch_nro++;
     StopCoroutine("ResetPunch");
+    StartCoroutine("ResetPunch", outro);
     if(punch_nro == 5.0f){ punch_nro=0.0f; }
     }} //Dano no Player
     

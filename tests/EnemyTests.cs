@@ -177,6 +177,21 @@ public class EnemyTests : SceneTest
 	}
 
 	[Fact]
+	public void BareHandedBlowsStepThePunchComboWhichRestartsAfterAPause()
+	{
+		var e = Released(new Vector3(10.4f, 0, 0));
+		var punch = s.P1.GetComponent<Animator>();
+		Strike(e); Host.Run(0.3f);
+		Strike(e);
+		Assert.Equal(1f, punch.GetFloat("Punch"));
+		Host.Run(1.3f);
+		Assert.Equal(0f, punch.GetFloat("Punch"));
+		Strike(e);
+		Assert.Equal(0f, punch.GetFloat("Punch"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void KilledEnemyDiesCreditsThePlayerDropsItsWeaponLeavesItsWaveAndIsRemoved()
 	{
 		var e = Released(new Vector3(10.4f, 0, 0), "Knife", orda: 1);

@@ -113,11 +113,11 @@ namespace UnityEngine
 			if (result is IEnumerator e2 && c is MonoBehaviour mb) StartRoutine(mb, e2, null);
 		}
 
-		internal static object Call(MonoBehaviour mb, string method)
+		internal static object Call(MonoBehaviour mb, string method, params object[] args)
 		{
 			var m = Method(mb.GetType(), method);
 			if (m == null) { Log(new MissingMethodException($"Trying to Invoke method: {mb.GetType().Name}.{method} couldn't be called.")); return null; }
-			try { return m.Invoke(mb, null); }
+			try { return m.Invoke(mb, args); }
 			catch (Exception e) { Log(e); return null; }
 		}
 

@@ -179,6 +179,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.StartRoutine(this, routine, null);
 		public Coroutine StartCoroutine(string methodName) => Host.StartRoutine(this, Host.Call(this, methodName) as IEnumerator, methodName);
+		public Coroutine StartCoroutine(string methodName, object value) => Host.StartRoutine(this, Host.Call(this, methodName, value) as IEnumerator, methodName);
 		public void StopCoroutine(string methodName) => Host.StopRoutines(this, methodName);
 		public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time, -1f);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.AddInvoke(this, methodName, time, repeatRate);
