@@ -132,6 +132,8 @@ public class LevelTests : SceneTest
 		s.Menu.BtnSfx();
 		Assert.Equal(1, PlayerPrefs.GetInt("OFF_SFX"));
 		Assert.True(s.Menu.imgOffSfx.activeSelf);
+		s.Game.Qualidade(2);
+		Assert.Equal(2, Host.QualityLevel);
 		s.Menu.BtnOK();
 		Assert.False(s.Menu.options.activeSelf);
 		Assert.True(s.Menu.menulive.activeSelf);

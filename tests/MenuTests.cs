@@ -33,6 +33,11 @@ public class MenuTests : SceneTest
 		menu.NewGame();
 		Assert.True(menu.mnnew.activeSelf);
 		Assert.False(menu.btnew.activeSelf);
+		menu.BackFromNew();
+		Host.Run(0.62f);
+		Assert.False(menu.mnnew.activeSelf);
+		Assert.True(menu.btnew.activeSelf);
+		menu.NewGame();
 		if (players == 1) menu.OnePlayer(); else menu.TwoPlayers();
 
 		Assert.Equal(3, PlayerPrefs.GetInt("SLOT"));
@@ -517,6 +522,8 @@ public class MenuTests : SceneTest
 		src.Next();
 		src.Next();
 		Assert.Equal("Screen 1", src.title.text);
+		src.BackSlider();
+		Assert.False(src.slider.activeSelf);
 		src.Store();
 		Assert.Equal("http://store.example/game", Host.OpenedURL);
 		Assert.Empty(Host.Errors);

@@ -499,6 +499,31 @@ public class PlayerTests : SceneTest
 	}
 
 	[Fact]
+	public void PlayerTwosContinueTakesItsOwnPanelsAndControl()
+	{
+		Play(players: 2);
+		var p2 = s.Game.player2.GetComponent<PlayerSrc>();
+		p2.health = 10; p2.lifes = 0; p2.continues = 2; p2.pontos = 400;
+		s.Game.player2.transform.position = new Vector3(4, 0, 0);
+		EnemyPunch(s.Game.player2);
+		Host.Run(2.5f);
+		Assert.True(s.Menu.contp2.activeSelf);
+		Assert.False(s.Menu.contp1.activeSelf);
+
+		s.Menu.BtnContinue2();
+		Assert.True(s.Menu.selectp2.activeSelf);
+		s.Menu.BtnSelect1P2();
+		Host.Run(1.5f);
+		p2 = s.Game.player2.GetComponent<PlayerSrc>();
+		Assert.Equal("PlayerA(Clone)", p2.name);
+		Assert.Equal(400, p2.pontos);
+		Assert.Equal(100f, p2.health);
+		Assert.Equal(s.Game.player2, s.Game.control2.GetComponent<ControlSrc>().player);
+		Assert.False(s.Menu.selectp2.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void WithNeitherLivesNorContinuesTheGameIsOver()
 	{
 		Play();
