@@ -230,7 +230,6 @@ namespace UnityEngine
 	}
 
 	public class CapsuleCollider : Collider { }
-	public class MeshCollider : Collider { }
 
 	public class CharacterController : Collider
 	{

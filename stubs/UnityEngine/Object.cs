@@ -261,7 +261,7 @@ namespace UnityEngine
 			return t;
 		}
 
-		public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
+		public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers.x, eulers.y, eulers.z);
 		public void LookAt(Transform target) => rotation = Quaternion.LookRotation(target.position - position);
 
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
