@@ -569,21 +569,6 @@ public class EnemyTests : SceneTest
 		Assert.Empty(Host.Errors);
 	}
 
-	/// <summary>The results panel (inactive until the boss is beaten): a child for each field CompletoSrc reads.</summary>
-	GameObject ResultsPanel()
-	{
-		var panel = Make("Completo");
-		panel.SetActive(false);
-		var src = panel.AddComponent<CompletoSrc>();
-		foreach (var f in typeof(CompletoSrc).GetFields())
-		{
-			var go = Make(f.Name, panel);
-			f.SetValue(src, f.FieldType == typeof(GameObject) ? go
-				: f.FieldType == typeof(UnityEngine.UI.Text) ? go.AddComponent<UnityEngine.UI.Text>() : (object)go.AddComponent<UnityEngine.UI.Image>());
-		}
-		return s.Game.completo = panel;
-	}
-
 	[Fact]
 	public void BossRiderFollowsTheBossBarAndItsDeathEndsInTheResultsPanel()
 	{
@@ -593,7 +578,7 @@ public class EnemyTests : SceneTest
 		s.Mestre.inimigo = c.gameObject;
 		s.Mestre.gameObject.SetActive(true);
 		Make("Mestre_0").transform.position = P.transform.position + new Vector3(0.05f, 0, 0);
-		var results = ResultsPanel();
+		var results = Level.Results(s).gameObject;
 		var poster = s.Mestre.cartaz = Make("Cartaz");
 		poster.SetActive(false);
 		var cartaz = poster.AddComponent<CartazSrc>();

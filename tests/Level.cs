@@ -309,6 +309,23 @@ public static class Level
 		return go;
 	}
 
+	/// <summary>The results panel (inactive until a boss is beaten) as game.completo: CompletoSrc, a child for each field it reads, 4 sounds.</summary>
+	public static CompletoSrc Results(LevelScene s)
+	{
+		var panel = new GameObject { name = "Completo" };
+		panel.SetActive(false);
+		for (int i = 0; i < 4; i++) panel.AddComponent<AudioSource>();
+		var src = panel.AddComponent<CompletoSrc>();
+		foreach (var f in typeof(CompletoSrc).GetFields())
+		{
+			if (f.FieldType == typeof(GameObject)) f.SetValue(src, Child(f.Name, panel));
+			if (f.FieldType == typeof(Text)) f.SetValue(src, Txt(f.Name, panel));
+			if (f.FieldType == typeof(Image)) f.SetValue(src, Img(f.Name, panel));
+		}
+		s.Game.completo = panel;
+		return src;
+	}
+
 	/// <summary>
 	/// A regular enemy's prefab asset, as it holds InimigoSrc: the model child (active, with an
 	/// Animator, the mesh "&lt;model&gt;/&lt;model&gt;" with a two-slot renderer and "&lt;model&gt;/audios" with

@@ -373,23 +373,6 @@ public class MenuTests : SceneTest
 
 	// ---- in a level: results and demo end ----
 
-	/// <summary>The results panel (inactive until the boss is beaten), a child for each field CompletoSrc reads.</summary>
-	static CompletoSrc ResultsPanel(LevelScene s)
-	{
-		var panel = Make("Completo");
-		panel.SetActive(false);
-		for (int i = 0; i < 4; i++) panel.AddComponent<AudioSource>();
-		var src = panel.AddComponent<CompletoSrc>();
-		foreach (var f in typeof(CompletoSrc).GetFields())
-		{
-			var go = Make(f.Name, panel);
-			f.SetValue(src, f.FieldType == typeof(GameObject) ? go
-				: f.FieldType == typeof(Text) ? go.AddComponent<Text>() : (object)go.AddComponent<Image>());
-		}
-		s.Game.completo = panel;
-		return src;
-	}
-
 	/// <summary>
 	/// A level whose boss ends it at once (direto): stats saved by Level_B, the players' scores set,
 	/// then the boss camera trigger fires and the tally runs to its end.
@@ -407,7 +390,7 @@ public class MenuTests : SceneTest
 		var s = Level.Build(mestreActive: true);
 		s.Mestre.direto = s.Mestre.semMover = true;
 		s.Mestre.reward = reward;
-		var done = ResultsPanel(s);
+		var done = Level.Results(s);
 		for (int i = 0; i < 3; i++) Make("Mestre_" + i).transform.position = new Vector3(4, 0, i * 0.5f);
 		var trigger = Make("CamMestre");
 		trigger.AddComponent<BoxCollider>().isTrigger = true;

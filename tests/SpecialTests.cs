@@ -53,23 +53,6 @@ public class SpecialTests : SceneTest
 		return c;
 	}
 
-	/// <summary>The results panel (inactive): CompletoSrc, each panel, photo and text a child of its own, 4 sounds.</summary>
-	static CompletoSrc Results(LevelScene s)
-	{
-		var go = Make("Completo");
-		go.SetActive(false);
-		for (int i = 0; i < 4; i++) go.AddComponent<AudioSource>();
-		var c = go.AddComponent<CompletoSrc>();
-		foreach (var f in typeof(CompletoSrc).GetFields())
-		{
-			if (f.FieldType == typeof(GameObject)) f.SetValue(c, Make(f.Name, go));
-			if (f.FieldType == typeof(Text)) f.SetValue(c, Make(f.Name, go).AddComponent<Text>());
-			if (f.FieldType == typeof(Image)) f.SetValue(c, Make(f.Name, go).AddComponent<Image>());
-		}
-		s.Game.completo = go;
-		return c;
-	}
-
 	/// <summary>
 	/// A camera trigger named "CamMoveMestre" where CbCam stands now, armed as CameraSrc arms the
 	/// next trigger (kinematic Rigidbody), CbCam carrying its collider.
@@ -217,7 +200,7 @@ public class SpecialTests : SceneTest
 		r0.gameObject.SetActive(false); r1.gameObject.SetActive(false);
 		s.Mestre.inimigos.Add(new SpawnSrc { inimigo = r0.gameObject, tempo = 0.5f, orda = 0 });
 		s.Mestre.inimigos.Add(new SpawnSrc { inimigo = r1.gameObject, tempo = 0.5f, orda = 1 });
-		var results = Results(s);
+		var results = Level.Results(s);
 		Host.Run(8f);
 		BossTrigger(s);
 		var music = s.Music.GetComponent<AudioSource>();
@@ -361,7 +344,7 @@ public class SpecialTests : SceneTest
 		s.Mestre.direto = true;
 		s.Mestre.cartaz = Poster().gameObject;
 		Make("Mestre_0").transform.position = new Vector3(2, 0, 1);
-		var results = Results(s);
+		var results = Level.Results(s);
 		Host.Run(8f);
 		BossTrigger(s);
 		Host.Run(0.5f);
