@@ -346,10 +346,14 @@ namespace UnityEngine
 				var cg = CloneTree(child.gameObject, map);
 				cg.transform.SetParentRaw(copy.transform);
 			}
-			if (source.transform.parent == null || !map.ContainsKey(source.transform.parent))
-				foreach (var pair in map.ToArray())
-					if (pair.Key is Component from) CopyFields(from, pair.Value, map, typeof(Component), false);
 			return copy;
+		}
+
+		/// <summary>Copies each component's serialized fields, references into the copied hierarchy remapped.</summary>
+		internal static void CopyComponents(Dictionary<Object, Object> map)
+		{
+			foreach (var pair in map.ToArray())
+				if (pair.Key is Component from) CopyFields(from, pair.Value, map, typeof(Component), false);
 		}
 
 		static bool EngineType(Type t) => t.Assembly == typeof(Object).Assembly;

@@ -37,6 +37,7 @@ namespace UnityEngine
 			if (source == null) return (T)Host.CloneAsset(original);
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = Host.CloneTree(source, map);
+			Host.CopyComponents(map);
 			copy.name = source.name + "(Clone)";
 			if (parent != null) copy.transform.SetParentRaw(parent);
 			copy.transform.position = position;
