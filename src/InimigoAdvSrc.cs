@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Base of the advanced enemies without an AI here (ProtegidoSrc, MachadoSrc, FaquistaSrc,
 /// DomadorSrc, GiradorSrc, SumidorSrc), tagged InimigoAdv, or Mestre when a boss. EnableAI
-/// engages the enemy, Danos takes its hits, and at 0 health it dies once, as CavaleiroSrc and
-/// VoadorSrc do.
+/// engages the enemy, Danos takes its hits (strikes and shots come in through OnTriggerEnter), and
+/// at 0 health it dies once, as CavaleiroSrc and VoadorSrc do.
 /// </summary>
 public abstract class InimigoAdvSrc : PersonagemSrc {
 	[Header("Classe InimigoAdvSrc")]
@@ -77,6 +77,19 @@ public abstract class InimigoAdvSrc : PersonagemSrc {
 			StartCoroutine (hud.InimigosBar (plr, gameObject));
 		}
 		yield return new WaitForSeconds (0.1f);
+	}
+
+	// A player's strike (its parent is the attacker) or a shot not its own, each taken once.
+	void OnTriggerEnter(Collider other) {
+		if (other.gameObject.tag == "Golpe") {
+			other.gameObject.SetActive (false);
+			StartCoroutine (Danos (other.transform.parent.gameObject));
+		}
+		if (other.gameObject.tag == "Tiro" && other.GetComponent<TiroSrc> ().dono != gameObject) {
+			other.gameObject.GetComponent<Collider> ().enabled = false;
+			other.GetComponent<TiroSrc> ().render.SetActive (false);
+			StartCoroutine (Danos (other.GetComponent<TiroSrc> ().dono));
+		}
 	}
 
 	void Morreu() {

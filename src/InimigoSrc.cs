@@ -453,7 +453,7 @@ public class InimigoSrc:PersonagemSrc
     public void ChangeState(TState stt)
     {
         // DIZZY, LIFTED and DIE are sticky here. To leave the first two, state must be written
-        // directly, as the DIZZY case and Hit do; a killed enemy stays DIE.
+        // directly, as the DIZZY case, Hit and Die do; a killed enemy stays DIE.
         if(state != TState.DIZZY && state != TState.LIFTED && state != TState.DIE){
         state = stt;
         }
@@ -926,16 +926,16 @@ public class InimigoSrc:PersonagemSrc
         yield return new WaitForSeconds(3.4f);
 
         ClearAnims();
-        // Direct write, because ChangeState cannot leave DIZZY. A LIFTED state set meanwhile by
-        // something else is kept.
-        if(state != TState.LIFTED){
+        // Direct write, because ChangeState cannot leave DIZZY. A LIFTED or DIE state set
+        // meanwhile by something else is kept.
+        if(state != TState.LIFTED && state != TState.DIE){
         state = TState.IDLE;
         }
         }else{
         // If Dizzy is already set (for example by Hit), this waits until the flag is cleared.
         yield return new WaitWhile(() => anim.GetBool("Dizzy"));
         ClearAnims();
-        if(state != TState.LIFTED){
+        if(state != TState.LIFTED && state != TState.DIE){
         state = TState.IDLE;
         }
         }
@@ -1534,7 +1534,7 @@ public class InimigoSrc:PersonagemSrc
 
         // The body setup below runs only when the state was not already DIE.
         if(state != TState.DIE){
-        ChangeState(TState.DIE);
+        state = TState.DIE;
         //Morrer
         if(transform.root.name=="Horse_saddled_ini"){
         transform.root.GetComponent<HorseManSrc>().morto = true;

@@ -31,17 +31,7 @@ public class EnemyTests : SceneTest
 	}
 	static T Trigger<T>(GameObject on) where T : Collider { var c = on.AddComponent<T>(); c.isTrigger = true; return c; }
 
-	/// <summary>A shot prefab: TiroSrc, its "Shot_001_FX", a small trigger on a kinematic body, two sounds.</summary>
-	static GameObject ShotPrefab(string name)
-	{
-		var t = Asset(name); t.tag = "Tiro";
-		Child("Shot_001_FX", t);
-		Trigger<SphereCollider>(t).radius = 0.05f;
-		t.AddComponent<Rigidbody>().isKinematic = true;
-		Sounds(t, 2, name);
-		t.AddComponent<TiroSrc>().effect = Asset("ShotFx");
-		return t;
-	}
+	static GameObject ShotPrefab(string name) => Level.ShotPrefab(name);
 
 	/// <summary>A dropped-weapon prefab: ArmasSrc with its models.</summary>
 	static GameObject ArmasPrefab()
@@ -101,15 +91,7 @@ public class EnemyTests : SceneTest
 		return e;
 	}
 
-	/// <summary>The player's blow: its hit box comes on at the target for a frame, as PlayerSrc.Golpe does.</summary>
-	void Strike(Component target)
-	{
-		Ps.golpe.transform.position = target.transform.position;
-		Ps.golpe.SetActive(true);
-		Host.Step();
-		Ps.golpe.SetActive(false);
-		Host.Step();
-	}
+	void Strike(Component target) => Level.Strike(Ps, target);
 
 	static TiroSrc[] Shots() => GameObject.FindGameObjectsWithTag("Tiro").Select(t => t.GetComponent<TiroSrc>()).ToArray();
 
@@ -173,6 +155,15 @@ public class EnemyTests : SceneTest
 		Host.Run(1.6f);
 		Assert.NotNull(e.m_tonto);
 		Assert.Same(e.transform, e.m_tonto.transform.parent);
+
+		// An axe blow (20) kills it while dizzy: it ends in DIE, and stays so past its dizziness.
+		Ps.ar_nome = "Axe";
+		Strike(e);
+		Assert.Equal(0, e.health);
+		Assert.Equal(PersonagemSrc.TState.DIE, e.state);
+		Host.Run(3.5f);
+		Assert.NotNull(e);
+		Assert.Equal(PersonagemSrc.TState.DIE, e.state);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -377,13 +368,7 @@ public class EnemyTests : SceneTest
 		return a.AddComponent<T>();
 	}
 
-	/// <summary>A shot the player fired, where it meets its target.</summary>
-	void Shoot(Component target)
-	{
-		var t = Object.Instantiate(ShotPrefab("TiroPlayer"), target.transform.position + Vector3.up * 0.3f, Quaternion.identity);
-		t.GetComponent<TiroSrc>().dono = P;
-		Host.Step();
-	}
+	void Shoot(Component target) => Level.Shoot(P, target);
 
 	[Fact]
 	public void SnakeLungesChasesAndBitesThenRunsHomeWhenHit()

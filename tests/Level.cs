@@ -376,4 +376,34 @@ public static class Level
 		src.orda = orda;
 		return src;
 	}
+
+	/// <summary>A shot prefab: TiroSrc, its "Shot_001_FX", a small trigger on a kinematic body, two sounds.</summary>
+	public static GameObject ShotPrefab(string name)
+	{
+		var t = Host.Prefab(name); t.tag = "Tiro";
+		Child("Shot_001_FX", t);
+		var c = t.AddComponent<SphereCollider>(); c.isTrigger = true; c.radius = 0.05f;
+		t.AddComponent<Rigidbody>().isKinematic = true;
+		for (int i = 0; i < 2; i++) t.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sfx/" + name + i);
+		t.AddComponent<TiroSrc>().effect = Host.Prefab("ShotFx");
+		return t;
+	}
+
+	/// <summary>The player's blow: its hit box comes on at the target for a frame, as PlayerSrc.Golpe does.</summary>
+	public static void Strike(PlayerSrc p, Component target)
+	{
+		p.golpe.transform.position = target.transform.position;
+		p.golpe.SetActive(true);
+		Host.Step();
+		p.golpe.SetActive(false);
+		Host.Step();
+	}
+
+	/// <summary>A shot the player fired, where it meets its target.</summary>
+	public static void Shoot(GameObject p, Component target)
+	{
+		var t = Object.Instantiate(ShotPrefab("TiroPlayer"), target.transform.position + Vector3.up * 0.3f, Quaternion.identity);
+		t.GetComponent<TiroSrc>().dono = p;
+		Host.Step();
+	}
 }

@@ -205,23 +205,11 @@ public class PlayerTests : SceneTest
 
 	// ---- 3. guns and dynamite ----
 
-	static GameObject Shot()
-	{
-		var t = Host.Prefab("TiroPistol");
-		t.tag = "Tiro";
-		Level.Child("Shot_001_FX", t);
-		t.AddComponent<SphereCollider>().isTrigger = true;
-		t.GetComponent<SphereCollider>().radius = 0.05f;
-		t.AddComponent<AudioSource>(); t.AddComponent<AudioSource>();
-		t.AddComponent<TiroSrc>();
-		return t;
-	}
-
 	[Fact]
 	public void PistolShotFliesForwardHurtsTheEnemyItReachesAndSpendsAUse()
 	{
 		Play();
-		P1.tr_pistol = Shot();
+		P1.tr_pistol = Level.ShotPrefab("TiroPistol");
 		P1.mz_pistol = Make("MzPistol"); P1.mz_rifle = Make("MzRifle"); P1.mz_doze = Make("MzDoze");
 		P1.arma = 5; P1.ar_nome = "Pistol"; P1.usos = 5;
 		var e = Enemy(s.P1.transform.position + new Vector3(1.5f, 0, 0));

@@ -257,7 +257,9 @@ public class SpecialTests : SceneTest
 		Assert.NotEqual(PersonagemSrc.TState.NONE, r1.state);     // then comes in
 
 		int pontos = s.P1Src.pontos;
-		for (int i = 0; i < 10; i++) { boss.StartCoroutine(boss.Danos(s.P1)); Host.Step(); }
+		for (int i = 0; i < 9; i++) Level.Strike(s.P1Src, boss);
+		Assert.Equal(10f, s.Hud.mbar.value);
+		Level.Shoot(s.P1, boss);
 		Assert.True(s.Mestre.morto);
 		Assert.False(s.Hud.hudmst.activeSelf);
 		Host.Run(1.2f);
@@ -387,13 +389,14 @@ public class SpecialTests : SceneTest
 		Assert.Equal(PersonagemSrc.TState.INTRO, adv.state);
 		Assert.False(s.Hud.hudmst.activeSelf);                       // not a boss
 
-		for (int i = 0; i < 9; i++) { adv.StartCoroutine(adv.Danos(s.P1)); Host.Step(); }
+		// Player 1's blows and a shot of theirs, 10 each.
+		for (int i = 0; i < 8; i++) Level.Strike(s.P1Src, adv);
+		Level.Shoot(s.P1, adv);
 		Assert.True(s.Hud.fbar1.activeSelf);
 		Assert.Equal("Girador", s.Hud.nome_ini1.text);
 		Assert.Equal(adv.foto, s.Hud.foto_ini1.sprite);
 		Assert.Equal(10f, s.Hud.ibar1.value);
-		adv.StartCoroutine(adv.Danos(s.P1));
-		Host.Step();
+		Level.Strike(s.P1Src, adv);
 		Assert.Equal(0f, s.Hud.ibar1.value);
 		Assert.True(adv == null);
 		Assert.Empty(Host.Errors);
