@@ -22,9 +22,10 @@ public class ArmasSrc : MonoBehaviour
 	public GameObject dono;
 	public bool enb;
 	
-	void Start ()
+	void Awake ()
 	{
-		// If several models are active, the last active one in the list wins.
+		// The table runs in Awake, at Instantiate, so a drop's caller sets the uses it keeps after
+		// it. If several models are active, the last active one in the list wins.
 		foreach(GameObject md in mds)
 		{
 			if(md.activeSelf){
@@ -146,8 +147,8 @@ public class ArmasSrc : MonoBehaviour
 					md.SetActive(true);
 				}
 			}
-			// Start runs again to set model, uses and flashing for the new active child.
-			Start();
+			// Awake runs again to set model, uses and flashing for the new active child.
+			Awake();
 		}
 	}
 

@@ -223,7 +223,8 @@ public class MenuSrc : MonoBehaviour {
 
         // The tutorial shows only on Level_A, and only once per slot. The flag is saved before it
         // appears, so quitting during the tutorial still counts as seen. While it is up, the HUD
-        // and controlx are hidden, and BackTutorial restores them.
+        // and the players' controls (control1, which is controlx with one player, and control2
+        // with two) are hidden, and BackTutorial restores them.
         if (SceneManager.GetActiveScene().name == "Level_A" && PlayerPrefs.GetInt("TUTORIAL" + game.slot) == 0) {
             PlayerPrefs.SetInt("TUTORIAL" + game.slot, 1);
 
@@ -231,7 +232,9 @@ public class MenuSrc : MonoBehaviour {
 
             tutorial.SetActive(true);
 
-            game.controlx.SetActive(false);
+            game.control1.SetActive(false);
+            if (game.plrs == 2)
+                game.control2.SetActive(false);
         } else {
             // In levels C and G the GO arrow is skipped.
             if (game.level != "C" && game.level != "G") { // nao mostra o GO! caso seja a fase da caverna
@@ -264,7 +267,9 @@ public class MenuSrc : MonoBehaviour {
 
     public void BackTutorial() {
         game.hud.SetActive(true);
-        game.controlx.SetActive(true);
+        game.control1.SetActive(true);
+        if (game.plrs == 2)
+            game.control2.SetActive(true);
         tutorial.SetActive(false);
 
         StartCoroutine(Go());

@@ -432,13 +432,15 @@ public class PlayerSrc : MonoBehaviour {
             this.transform.position = horse.transform.position;
             // A rider is parented to the horse's spine bone. The player's own legs are scaled to
             // zero, and the horse shows the leg set matching the player name. Morrer restores the
-            // scales saved in Awake and marks the horse dead; the mark is cleared here.
+            // scales saved in Awake and marks the horse dead, which mutes it; the mark is cleared
+            // here and the horse's sound comes back.
             this.transform.SetParent(this.horse.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2").transform);
             this.transform.localPosition = Vector3.zero;
             this.perna_l.transform.localScale = new Vector3(0f, 0f, 0f);
             this.perna_r.transform.localScale = new Vector3(0f, 0f, 0f);
             HorseManSrc h = this.horse.GetComponent<HorseManSrc>();
             h.morto = false;
+            h.GetComponent<AudioSource>().mute = false;
             h.pernas_p1.SetActive(false);
             h.pernas_p2.SetActive(false);
             h.pernas_p3.SetActive(false);

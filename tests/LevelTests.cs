@@ -90,6 +90,18 @@ public class LevelTests : SceneTest
 		Assert.False(again.Menu.tutorial.activeSelf);
 		Assert.True(again.ControlX.activeSelf);
 		Assert.True(again.Go.activeSelf);
+
+		// With two players the tutorial hides, and its back brings back, both players' controls.
+		Host.Reset("Level_A");
+		Level.Save(slot: 9, players: 2);
+		var two = Level.Build();
+		Host.Step();
+		Scaled(5.2f);
+		Assert.True(two.Menu.tutorial.activeSelf);
+		Assert.Equal((false, false, false), (two.Control1.activeSelf, two.Control2.activeSelf, two.ControlX.activeSelf));
+		two.Menu.BackTutorial();
+		Host.Step();
+		Assert.Equal((true, true, false), (two.Control1.activeSelf, two.Control2.activeSelf, two.ControlX.activeSelf));
 		Assert.Empty(Host.Errors);
 	}
 

@@ -276,6 +276,7 @@ public class PlayerTests : SceneTest
 		Assert.True(item == null);
 		var drop = GameObject.FindGameObjectsWithTag("Untagged").Select(g => g.GetComponent<ArmasSrc>()).Single(a => a != null);
 		Assert.Equal("Pistol", drop.nome);
+		Assert.Equal(3, drop.usos);                                  // the uses it had, not the table's 5
 		Assert.Empty(Host.Errors);
 	}
 
@@ -601,12 +602,15 @@ public class PlayerTests : SceneTest
 		EnemyPunch(s.P1);
 		Assert.True(h.morto);
 		Assert.False(h.pernas_p1.activeSelf);
+		Host.Step();
+		Assert.True(horse.GetComponent<AudioSource>().mute);
 		Host.Run(2.5f);
 		Assert.Equal(100f, P1.health);
 		Assert.Equal("Pistol", P1.ar_nome);
 		Assert.False(h.morto);
 		Host.Run(0.5f);
 		Assert.True(h.pernas_p1.activeSelf);
+		Assert.False(horse.GetComponent<AudioSource>().mute);       // its sound back with its rider
 		Assert.Equal(bone.transform, s.P1.transform.parent);
 		Assert.Empty(Host.Errors);
 	}
