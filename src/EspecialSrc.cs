@@ -799,15 +799,6 @@ public class EspecialSrc : MonoBehaviour
 
         game.hud.GetComponent<HudSrc>().btnPause.SetActive(true);
 
-        // The clock comes back only when no boss HUD is showing.
-        if (!game.hud.GetComponent<HudSrc>().hudmst.activeSelf)
-
-        {
-
-            game.hud.GetComponent<HudSrc>().clock.SetActive(true);
-
-        }
-
 
 
         // A hud state brings back both the hud and the controls. The other states bring back only
@@ -1338,6 +1329,15 @@ public class EspecialSrc : MonoBehaviour
         // Unfreezing comes after the damage calls are started. It restores state from estate, and
         // bosses get hudmst back.
         Travar(false);
+
+        // The clock comes back only when no boss HUD is showing, so after Travar gives it back.
+        if (!game.hud.GetComponent<HudSrc>().hudmst.activeSelf)
+
+        {
+
+            game.hud.GetComponent<HudSrc>().clock.SetActive(true);
+
+        }
 
         game.cam.GetComponent<Collider>().enabled = true;
 

@@ -412,6 +412,7 @@ public class SpecialTests : SceneTest
 		var boss = Adv<MachadoSrc>("Machado", new Vector3(5, 0, 0), "Mestre");
 		Host.Run(8f);
 		boss.EnableAI(s.Mestre.gameObject);                            // as Introducao engages it
+		s.Hud.clock.SetActive(false);                                // and hides the clock
 		s.P1Src.Especial(true);
 		Host.Run(1f);
 		Assert.False(s.Hud.hudmst.activeSelf);
@@ -421,6 +422,7 @@ public class SpecialTests : SceneTest
 		Assert.Equal(65f, boss.health);
 		Assert.Equal(65f, s.Hud.mbar.value);
 		Assert.True(s.Hud.hudmst.activeSelf);
+		Assert.False(s.Hud.clock.activeSelf);
 		Assert.Equal(PersonagemSrc.TState.INTRO, boss.state);
 		Assert.Equal(2f, boss.GetComponent<NavMeshAgent>().speed);
 		Assert.False(s.Game.em_espec);
