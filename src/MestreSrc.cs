@@ -447,7 +447,7 @@ public class MestreSrc : MonoBehaviour {
 					game.player2.GetComponent<Animator>().SetBool("Forward", false);
 					game.player2.GetComponent<Animator>().SetBool("Fire", false);
 					game.player2.GetComponent<Animator>().SetBool("Die", false);
-					game.player2.transform.position = new Vector3(game.player2.transform.position.x, Terrain.activeTerrain.SampleHeight(game.player2.transform.position) + alt, game.player2.transform.position.z);
+					if(!semMover) { game.player2.transform.position = new Vector3(game.player2.transform.position.x, Terrain.activeTerrain.SampleHeight(game.player2.transform.position) + alt, game.player2.transform.position.z); }
 					if (!semMover) {
 						Quaternion rot = Quaternion.LookRotation(game.cam.transform.position - game.player2.transform.position);
 						rot.x = 0.0f; rot.z = 0.0f;

@@ -389,6 +389,7 @@ public class MenuTests : SceneTest
 		}
 		var s = Level.Build(mestreActive: true);
 		s.Mestre.direto = s.Mestre.semMover = true;
+		s.Game.em_horse = true;                 // a mounted stage's boss: the players are not moved
 		s.Mestre.reward = reward;
 		var done = Level.Results(s);
 		for (int i = 0; i < 3; i++) Make("Mestre_" + i).transform.position = new Vector3(4, 0, i * 0.5f);
@@ -434,7 +435,8 @@ public class MenuTests : SceneTest
 	[Fact]
 	public void TwoPlayersShareTheRewardAndTheLastLevelEnds()
 	{
-		var (_, done) = FinishLevel("Level_I", 2, 3000, 5000, 4000);
+		var (s, done) = FinishLevel("Level_I", 2, 3000, 5000, 4000);
+		Assert.Equal(s.P1.transform.position.y, s.Game.player2.transform.position.y);   // neither is moved
 		Assert.Equal(6500, PlayerPrefs.GetInt("P1_1_I_POINTS"));
 		Assert.Equal(5500, PlayerPrefs.GetInt("P2_1_I_POINTS"));
 		Assert.Equal("$ 6500", done.pontos1.text);
