@@ -1609,13 +1609,14 @@ public class InimigoSrc:PersonagemSrc
         yield return new WaitForSeconds(1f);
 
         // A weapon is dropped only if gerar is set and the level is not complete. It lies 0.18
-        // above the terrain and keeps the remaining uses.
+        // above the terrain and keeps the remaining uses of a weapon with a count (Wood); any
+        // other gets its table's uses.
         if(gerar && !GameObject.Find("Game").GetComponent<GameSrc>().complete){
         GameObject ob = Instantiate(armas,new Vector3(transform.position.x,
             Terrain.activeTerrain.SampleHeight(transform.position) + 0.18f,
             transform.position.z),transform.rotation);
         ob.GetComponent<ArmasSrc>().Arma(arma,ar_nome);
-        ob.GetComponent<ArmasSrc>().usos = usos;
+        if(usos > 0){ ob.GetComponent<ArmasSrc>().usos = usos; }
         }
 
         Destroy(pt_ini,.1f);

@@ -197,6 +197,7 @@ public class EnemyTests : SceneTest
 		var drop = Physics.OverlapSphere(e.transform.position, 0.3f).Select(c => c.GetComponent<ArmasSrc>()).Single(a => a != null);
 		Assert.Equal("Knife", drop.nome);
 		Assert.Equal(1, drop.arma);
+		Assert.Equal(7, drop.usos);                                  // the knife's table uses: the enemy kept no count
 		Assert.NotNull(e);
 		Host.Run(1f);
 		Assert.True(e == null);
