@@ -961,6 +961,7 @@ public class PlayerSrc : MonoBehaviour {
                                     } else {
                                         this.StartCoroutine(this.Empurrar(contagem, col.gameObject));
                                         wait = 0.3f;
+                                        ret = true;
                                         break;
                                     }
                                 }

@@ -226,10 +226,9 @@ public class PlayerTests : SceneTest
 		Assert.Empty(Host.Errors);
 	}
 
-	[Fact]
-	public void ThrownDynamiteExplodesAfterItsFuseAndHurtsWhatIsNear()
+	/// <summary>The thrown stick: DinamiteSrc with its stick, body, sound and the blast (with its light).</summary>
+	static GameObject DynamitePrefab()
 	{
-		Play();
 		var jg = Host.Prefab("JgDinamite");
 		jg.tag = "Dinamite";
 		var stick = Level.Child("dinamite", jg); stick.AddComponent<AudioSource>();
@@ -237,7 +236,39 @@ public class PlayerTests : SceneTest
 		var exp = Host.Prefab("Explosao"); Level.Child("light", exp).AddComponent<Light>();
 		jg.AddComponent<DinamiteSrc>().explosao = exp;
 		jg.GetComponent<DinamiteSrc>().dinamite = stick;
-		P1.jg_dinamite = jg;
+		return jg;
+	}
+
+	[Fact]
+	public void DynamiteNextToAnAdvancedEnemyKicksInsteadOfThrowing()
+	{
+		Play();
+		P1.jg_dinamite = DynamitePrefab();
+		P1.arma = 4; P1.ar_nome = "Dynamite"; P1.usos = 1;
+		var go = Make("Machado");
+		go.SetActive(false);
+		go.tag = "InimigoAdv";
+		go.transform.position = s.P1.transform.position + new Vector3(0.3f, 0, 0);
+		go.AddComponent<CapsuleCollider>().isTrigger = true;
+		var adv = go.AddComponent<MachadoSrc>();
+		adv.model = Level.Child("Model", go);
+		adv.model.AddComponent<Animator>();
+		go.SetActive(true);
+		adv.EnableAI(null);
+		Tap(2);
+		Host.Run(0.5f);
+		Assert.Equal(90f, adv.health);                                // the kick
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Dinamite"));   // and no throw
+		Host.Run(1f);
+		Assert.Equal("Dynamite", P1.ar_nome);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ThrownDynamiteExplodesAfterItsFuseAndHurtsWhatIsNear()
+	{
+		Play();
+		P1.jg_dinamite = DynamitePrefab();
 		P1.arma = 4; P1.ar_nome = "Dynamite"; P1.usos = 1;
 		var near = Enemy(s.P1.transform.position + new Vector3(1.2f, 0, 0));
 		var far = Enemy(s.P1.transform.position + new Vector3(-3.5f, 0, 0));
