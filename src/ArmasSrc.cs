@@ -128,7 +128,7 @@ public class ArmasSrc : MonoBehaviour
 
 		// Players standing on the drop point are blocked until they leave the trigger, so the one
 		// who dropped it cannot pick it straight back up.
-		if(!(this.name.Contains("Clone"))){
+		if(this.name.Contains("Clone")){
 			Collider[] coliders = Physics.OverlapSphere(this.transform.position,0.3f);
 			foreach(Collider coll in coliders){
 				if(coll.gameObject.tag=="Player"){

@@ -308,6 +308,8 @@ public class PlayerTests : SceneTest
 		var drop = GameObject.FindGameObjectsWithTag("Untagged").Select(g => g.GetComponent<ArmasSrc>()).Single(a => a != null);
 		Assert.Equal("Pistol", drop.nome);
 		Assert.Equal(3, drop.usos);                                  // the uses it had, not the table's 5
+		Host.Run(1f);
+		Assert.True(P1.pegar == null);                               // not offered back while P1 stands on it
 		Assert.Empty(Host.Errors);
 	}
 
