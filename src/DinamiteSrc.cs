@@ -55,16 +55,17 @@ public class DinamiteSrc : MonoBehaviour
 					a.gameObject.GetComponent<PlayerSrc>().Danos(gameObject);
 				}
 
-				// Dead enemies are skipped so they take no further damage and no bar update.
+				// Dead enemies are skipped so they take no further damage and no bar update. The bar,
+				// which reads the tag, is shown before the retag.
 				if (a.gameObject.tag == "Inimigo" && a.gameObject.GetComponent<InimigoSrc>().state != InimigoSrc.TState.DIE)
 				{
-					a.gameObject.tag = "Untagged";
 					objs.Add(a.gameObject);
 					a.gameObject.GetComponent<InimigoSrc>().Danos(gameObject, string.Empty);
 
 					Invoke("CT_Ordas", 1);
 
 					StartCoroutine(GameObject.Find("Game").GetComponent<GameSrc>().hud.GetComponent<HudSrc>().InimigosBar(dono, a.gameObject));
+					a.gameObject.tag = "Untagged";
 				}
 			}
 			// Tags come back from the object name, so only names containing "Player" or "Inimigo"

@@ -1418,6 +1418,8 @@ public class InimigoSrc:PersonagemSrc
     && outro.GetComponent<DinamiteSrc>().dono.GetComponent<PlayerSrc>()
     ){
     outro.GetComponent<DinamiteSrc>().dono.GetComponent<PlayerSrc>().Bateu(gameObject);
+    // Kill credit for a player's dynamite goes to its thrower, as for an explosive below.
+    outro = outro.GetComponent<DinamiteSrc>().dono;
     }
     }
     if(outro.tag == "Explosive"){

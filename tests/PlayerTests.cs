@@ -272,6 +272,8 @@ public class PlayerTests : SceneTest
 		P1.arma = 4; P1.ar_nome = "Dynamite"; P1.usos = 1;
 		var near = Enemy(s.P1.transform.position + new Vector3(1.2f, 0, 0));
 		var far = Enemy(s.P1.transform.position + new Vector3(-3.5f, 0, 0));
+		var weak = Enemy(s.P1.transform.position + new Vector3(1.2f, 0, 0.3f), name: "Inimigo2");
+		weak.health = 60;
 		Tap(2, 0.02f);
 		Host.Run(0.5f);
 		Assert.Equal(0, P1.arma);
@@ -282,6 +284,9 @@ public class PlayerTests : SceneTest
 		Assert.Equal(35f, near.health);
 		Assert.Equal(100f, far.health);
 		Assert.Equal(35f, P1.health);  // the thrower stood within the blast
+		Assert.True(weak.morreu);
+		Assert.Equal(300, P1.pontos);  // the kill is the thrower's
+		Assert.True(s.Hud.fbar1.activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
