@@ -319,7 +319,8 @@ public class SnakeSrc : MonoBehaviour
 				
                 case "hover":
                     {
-						if (!GetComponents<AudioSource>()[0].isPlaying)
+						// Hover sound stays silent while frozen.
+						if (!GetComponents<AudioSource>()[0].isPlaying && !freeze)
 						{
 							GetComponents<AudioSource>()[0].PlayDelayed(0.1f);
 						}

@@ -393,6 +393,18 @@ public class EnemyTests : SceneTest
 	}
 
 	[Fact]
+	public void FrozenSnakeKeepsItsHoverSoundOff()
+	{
+		var snake = Animal<SnakeSrc>("Snake", new Vector3(12.5f, 0, 0.5f), 4);
+		Assert.True(RunUntil(() => snake.state == "hover", 8));
+		snake.freeze = true;                                         // as the special freezes it
+		snake.ClearAudios();
+		snake.GetComponent<NavMeshAgent>().speed = 0;
+		Assert.False(RunUntil(() => snake.GetComponents<AudioSource>()[0].isPlaying, 2));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void WolfBitesThenAShotSendsItHome()
 	{
 		var wolf = Animal<WolfSrc>("Wolf", new Vector3(12.5f, 0, -0.5f), 6);
