@@ -461,7 +461,11 @@ public class VoadorSrc : MonoBehaviour
 				StartCoroutine (game.hud.GetComponent<HudSrc> ().InimigosBar (plr, gameObject));
 			}
 		}
-		// The agent stands still for the 0.8 s hit reaction, then its saved speed comes back.
+		// The agent stands still for the 0.8 s hit reaction, then its saved speed comes back. A hit
+		// during a reaction leaves that to the first one, whose saved speed is not 0.
+		if (anim.GetBool ("Hit")) {
+			yield break;
+		}
 		var spd = nav.speed;
 		nav.speed = 0;
 		AnimarBool ("Hit", true);

@@ -347,7 +347,10 @@ public class EnemyTests : SceneTest
 		Assert.Equal(90, v.health);
 		Assert.Equal(90, s.Hud.ibar1.value);
 		Assert.Equal("Drone", s.Hud.nome_ini1.text);
-		for (int i = 0; i < 9; i++) Strike(v);
+		Strike(v);                                                   // a second blow within its hit reaction
+		Host.Run(1f);
+		Assert.Equal(2f, v.GetComponent<NavMeshAgent>().speed);      // its speed comes back all the same
+		for (int i = 0; i < 8; i++) Strike(v);
 		Assert.True(v.morto);
 		var root = v.transform.parent.gameObject;
 		Host.Run(4);
