@@ -276,7 +276,11 @@ public class GameSrc : MonoBehaviour
 
         hud.SetActive(true);
 
-        control1.SetActive(true);
+        // As for player 2, player 1's control comes back only while that player is in play.
+        if (player1.activeSelf)
+        {
+            control1.SetActive(true);
+        }
 
         if (player2 != null && player2.activeSelf)
         {

@@ -510,6 +510,9 @@ public class PlayerTests : SceneTest
 		Host.Run(2.5f);
 		Assert.True(s.Menu.contp1.activeSelf);
 		Assert.False(old.activeSelf);
+		s.Game.Pause();
+		s.Game.Continue();
+		Assert.False(s.ControlX.activeSelf);                         // no controls over the continue panel
 
 		s.Menu.BtnContinue1();
 		Assert.True(s.Menu.selectp1.activeSelf);
