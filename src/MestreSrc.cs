@@ -217,11 +217,11 @@ public class MestreSrc : MonoBehaviour {
 			if(psrc2 != null) { psrc2.gameObject.GetComponent<Animator>().speed = 0.0f; }
 			yield return new WaitForSeconds(1.0f);
 			// The two-player dialogue runs only when both players are active; any other case uses
-			// the single-player lines.
+			// the single-player lines, said by the active player.
 			if (psrc1 == null || psrc2 == null) {
 				game.hud.GetComponent<HudSrc>().Dialog(inimigo, 2, dialogMX, true);
 				yield return new WaitForSeconds(5.0f);
-				game.hud.GetComponent<HudSrc>().Dialog(game.player1, 1, dialogPX, true);
+				game.hud.GetComponent<HudSrc>().Dialog(psrc1 != null ? game.player1 : game.player2, 1, dialogPX, true);
 				yield return new WaitForSeconds(5.0f);
 			} else {
 				game.hud.GetComponent<HudSrc>().Dialog(inimigo, 2, dialogMe, true);
@@ -267,8 +267,12 @@ public class MestreSrc : MonoBehaviour {
 					game.control2.SetActive(true);
 				}
 			} else {
-				game.control1.SetActive(true);
-				if (game.player2 != null) {
+				// Only the players active at the start get their controls back, not one on a
+				// continue panel.
+				if (psrc1 != null) {
+					game.control1.SetActive(true);
+				}
+				if (psrc2 != null) {
 					game.control2.SetActive(true);
 				}
 			}

@@ -273,6 +273,35 @@ public class SpecialTests : SceneTest
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void BossIntroWithPlayerOneOnTheContinuePanelTalksAndHandsBackOnlyPlayerTwo()
+	{
+		var s = Started(players: 2, mestre: true);
+		Boss<MachadoSrc>(s, new Vector3(6, 0, 2));
+		s.Mestre.cartaz = Poster().gameObject;
+		s.Mestre.dialogPX = "Watch me.";
+		Make("Mestre_1").transform.position = new Vector3(3, 0, 1);
+		Make("Mestre_2").transform.position = new Vector3(3, 0, -1);
+		Host.Run(8f);
+		s.P1Src.health = 10; s.P1Src.lifes = 0; s.P1Src.continues = 2;
+		var punch = Make("InimigoPunch", tag: "Inimigo");                // an enemy's punch on player 1
+		Make("golpe", punch, "Golpe").AddComponent<SphereCollider>().isTrigger = true;
+		punch.transform.position = s.P1.transform.position;
+		Host.Step();
+		Object.Destroy(punch);
+		Host.Run(2.5f);
+		Assert.True(s.Menu.contp1.activeSelf);
+
+		BossTrigger(s);
+		for (float t = 0; t < 20 && s.Hud.dialogTxt.text != "Watch me."; t += 0.02f) Host.Step();
+		Assert.Equal("Jack", s.Hud.d_nomep1.text);                      // the player in play says it
+		Host.Run(12f);
+		Assert.True(s.Game.control2.activeSelf);
+		Assert.False(s.Game.control1.activeSelf);                       // none over the continue panel
+		Assert.True(s.Menu.contp1.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
 	// ---- 3. fort detonator ----
 
 	[Fact]
