@@ -11,6 +11,8 @@ public class DinamiteSrc : MonoBehaviour
 
 	private void Start()
 	{
+		// The stick spins from the throw until it touches something.
+		rodar = true;
 		StartCoroutine(Explodir());
 	}
 

@@ -278,6 +278,10 @@ public class PlayerTests : SceneTest
 		Host.Run(0.5f);
 		Assert.Equal(0, P1.arma);
 		Assert.Equal("Hands", P1.ar_nome);
+		var stick = GameObject.FindGameObjectsWithTag("Dinamite").Single().transform;
+		var turn = stick.rotation;
+		Host.Step();
+		Assert.NotEqual(turn, stick.rotation);                       // it spins in flight
 		Host.Run(1.5f);
 		Assert.Equal(100f, near.health);
 		Host.Run(1.2f);
