@@ -151,7 +151,8 @@ public class MestreSrc : MonoBehaviour {
 				}
 			}
 		}
-		obj_p1 = GameObject.Find(pos_p1);
+		// As for player 2, a player 1 not in play (on a continue panel) has no mark to walk to.
+		obj_p1 = psrc1 != null ? GameObject.Find(pos_p1) : null;
 		obj_p2 = GameObject.Find(pos_p2);
 		if(!direto) { game.blacks.SetActive(true); }
 		// This short pause lets the black bars and disabled controls settle before the walk and

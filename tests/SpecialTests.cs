@@ -291,6 +291,7 @@ public class SpecialTests : SceneTest
 		Object.Destroy(punch);
 		Host.Run(2.5f);
 		Assert.True(s.Menu.contp1.activeSelf);
+		var body = s.P1.transform.position;
 
 		BossTrigger(s);
 		for (float t = 0; t < 20 && s.Hud.dialogTxt.text != "Watch me."; t += 0.02f) Host.Step();
@@ -299,6 +300,7 @@ public class SpecialTests : SceneTest
 		Assert.True(s.Game.control2.activeSelf);
 		Assert.False(s.Game.control1.activeSelf);                       // none over the continue panel
 		Assert.True(s.Menu.contp1.activeSelf);
+		Assert.Equal(body, s.P1.transform.position);                    // its hidden body walks nowhere
 		Assert.Empty(Host.Errors);
 	}
 
