@@ -241,10 +241,10 @@ public class ControlSrc : MonoBehaviour
                 Vector2 touchLastPos = btnbZone.GetMultiPos();
                 Vector2 dragDeltaThisFrame = btnbZone.GetMultiDragDelta();
                 Vector2 dragDeltaSinceTouchStart = btnbZone.GetMultiDragDelta(true);
-                // Acao is started as a coroutine owned by this component, so disabling or
-                // destroying ControlSrc stops it. A new coroutine starts on every frame the zone
-                // is held.
-                StartCoroutine(player.GetComponent<PlayerSrc>().Acao(true));
+                // Acao is started as a coroutine owned by the player, so hiding these controls
+                // (pause, special, death) does not cut it off with the player still locked. A new
+                // coroutine starts on every frame the zone is held.
+                player.GetComponent<PlayerSrc>().StartCoroutine(player.GetComponent<PlayerSrc>().Acao(true));
             }
             if (btnbZone.UniPressed())
             {
@@ -255,7 +255,7 @@ public class ControlSrc : MonoBehaviour
                 Vector2 touchLastPos = btnbZone.GetMultiPos();
                 Vector2 dragDeltaThisFrame = btnbZone.GetMultiDragDelta();
                 Vector2 dragDeltaSinceTouchStart = btnbZone.GetMultiDragDelta(true);
-                StartCoroutine(player.GetComponent<PlayerSrc>().Acao(true));
+                player.GetComponent<PlayerSrc>().StartCoroutine(player.GetComponent<PlayerSrc>().Acao(true));
             }
 
             // Do stuff based on zones that are tapped or dragged for release

@@ -162,6 +162,23 @@ public class PlayerTests : SceneTest
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void APauseDuringAPunchLeavesThePlayerFreeAfterIt()
+	{
+		Play();
+		Tap(2, 0.02f);                                               // the punch is under way
+		s.Game.Pause();
+		s.Game.Continue();
+		Host.Run(1f);
+		Assert.False(P1.locked);
+		float x = s.P1.transform.position.x;
+		s.Touch1.sticks[0].Press(new Vector2(1, 0));
+		Host.Run(0.5f);
+		s.Touch1.sticks[0].Release();
+		Assert.True(s.P1.transform.position.x > x + 0.2f);
+		Assert.Empty(Host.Errors);
+	}
+
 	// ---- 2. melee and the damage table ----
 
 	[Fact]
