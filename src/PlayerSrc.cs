@@ -489,6 +489,8 @@ public class PlayerSrc : MonoBehaviour {
         this.clq_acao = false;
         this.clq_lock = false;
         this.clq_pular = false;
+        // An action cut short by death leaves locked set; the player comes back free.
+        this.locked = false;
 
         if (!this.game.em_horse) {
             this.transform.position = pr;

@@ -522,6 +522,24 @@ public class PlayerTests : SceneTest
 	}
 
 	[Fact]
+	public void KilledInTheMiddleOfAPunchThePlayerRespawnsFreeToMove()
+	{
+		Play();
+		P1.health = 10; P1.lifes = 2;
+		var e = Enemy(s.P1.transform.position + new Vector3(3, 0, 0));
+		Tap(2, 0.02f);                                               // the punch is under way
+		P1.Danos(e.gameObject);                                      // an enemy's blow, as its Golpear deals it
+		Host.Run(3f);
+		Assert.Equal(100f, P1.health);
+		float x = s.P1.transform.position.x;
+		s.Touch1.sticks[0].Press(new Vector2(1, 0));
+		Host.Run(0.5f);
+		s.Touch1.sticks[0].Release();
+		Assert.True(s.P1.transform.position.x > x + 0.2f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void WithContinuesTheContinuePanelLeadsToANewCharacterWithTheOldStats()
 	{
 		Play();
