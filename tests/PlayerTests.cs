@@ -449,6 +449,7 @@ public class PlayerTests : SceneTest
 		Host.Run(1f);
 		Assert.NotEqual(s.P1.transform, e.transform.parent);
 		Assert.True(e.GetModel().GetComponent<Animator>().GetBool("Die"));
+		Assert.Equal(PersonagemSrc.TState.DIE, e.state);             // from LIFTED
 		Assert.Equal(300, P1.pontos);
 		Assert.Equal(88f, other.health);
 		Host.Run(2.5f);
