@@ -406,4 +406,32 @@ public static class Level
 		t.GetComponent<TiroSrc>().dono = p;
 		Host.Step();
 	}
+
+	/// <summary>An enemy's punch: its "Golpe" hit box comes onto the player for a frame.</summary>
+	public static void EnemyPunch(GameObject player)
+	{
+		var root = new GameObject { name = "InimigoPunch", tag = "Inimigo" };
+		var box = Child("golpe", root);
+		box.tag = "Golpe";
+		box.AddComponent<SphereCollider>().isTrigger = true;
+		root.transform.position = player.transform.position;
+		Host.Step();
+		Object.Destroy(root);
+	}
+
+	/// <summary>One of the six advanced enemies, as its prefab holds it (model with Animator, agent, 3 sounds).</summary>
+	public static T Adv<T>(string name, Vector3 pos, string tag = "InimigoAdv", GameObject parent = null) where T : InimigoAdvSrc
+	{
+		var go = new GameObject { name = name, tag = tag };
+		if (parent != null) go.transform.SetParent(parent.transform, false);
+		go.transform.position = pos;
+		var model = Child("Model", go);
+		model.AddComponent<Animator>();
+		go.AddComponent<NavMeshAgent>().speed = 2f;
+		for (int i = 0; i < 3; i++) go.AddComponent<AudioSource>();
+		go.AddComponent<CapsuleCollider>().isTrigger = true;
+		var a = go.AddComponent<T>();
+		a.model = model; a.nome = name; a.foto = Resources.Load<Sprite>("Fotos/" + name);
+		return a;
+	}
 }

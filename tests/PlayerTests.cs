@@ -83,6 +83,16 @@ public class PlayerTests : SceneTest
 		return src;
 	}
 
+	/// <summary>Whether half a second on the stick, to the right, moves player 1 more than 0.2.</summary>
+	bool StickMovesPlayerOne()
+	{
+		float x = s.P1.transform.position.x;
+		s.Touch1.sticks[0].Press(new Vector2(1, 0));
+		Host.Run(0.5f);
+		s.Touch1.sticks[0].Release();
+		return s.P1.transform.position.x > x + 0.2f;
+	}
+
 	/// <summary>Taps a zone of player 1's touch controls (1 jump, 2 action, 3 special).</summary>
 	void Tap(int zone, float hold = 0.1f, TouchController touch = null)
 	{
@@ -171,11 +181,7 @@ public class PlayerTests : SceneTest
 		s.Game.Continue();
 		Host.Run(1f);
 		Assert.False(P1.locked);
-		float x = s.P1.transform.position.x;
-		s.Touch1.sticks[0].Press(new Vector2(1, 0));
-		Host.Run(0.5f);
-		s.Touch1.sticks[0].Release();
-		Assert.True(s.P1.transform.position.x > x + 0.2f);
+		Assert.True(StickMovesPlayerOne());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -262,15 +268,7 @@ public class PlayerTests : SceneTest
 		Play();
 		P1.jg_dinamite = DynamitePrefab();
 		P1.arma = 4; P1.ar_nome = "Dynamite"; P1.usos = 1;
-		var go = Make("Machado");
-		go.SetActive(false);
-		go.tag = "InimigoAdv";
-		go.transform.position = s.P1.transform.position + new Vector3(0.3f, 0, 0);
-		go.AddComponent<CapsuleCollider>().isTrigger = true;
-		var adv = go.AddComponent<MachadoSrc>();
-		adv.model = Level.Child("Model", go);
-		adv.model.AddComponent<Animator>();
-		go.SetActive(true);
+		var adv = Level.Adv<MachadoSrc>("Machado", s.P1.transform.position + new Vector3(0.3f, 0, 0));
 		adv.EnableAI(null);
 		Tap(2);
 		Host.Run(0.5f);
@@ -458,16 +456,7 @@ public class PlayerTests : SceneTest
 
 	// ---- 6. damage, death, respawn, continue, game over ----
 
-	/// <summary>An enemy's punch: its "Golpe" hit box comes onto the player.</summary>
-	void EnemyPunch(GameObject player)
-	{
-		var root = Make("InimigoPunch", tag: "Inimigo");
-		var box = Make("golpe", root, "Golpe");
-		box.AddComponent<SphereCollider>().isTrigger = true;
-		root.transform.position = player.transform.position;
-		Host.Step();
-		Object.Destroy(root);
-	}
+	static void EnemyPunch(GameObject player) => Level.EnemyPunch(player);
 
 	[Fact]
 	public void EnemyPunchAndTrapHurtThePlayer()
@@ -532,11 +521,7 @@ public class PlayerTests : SceneTest
 		P1.Danos(e.gameObject);                                      // an enemy's blow, as its Golpear deals it
 		Host.Run(3f);
 		Assert.Equal(100f, P1.health);
-		float x = s.P1.transform.position.x;
-		s.Touch1.sticks[0].Press(new Vector2(1, 0));
-		Host.Run(0.5f);
-		s.Touch1.sticks[0].Release();
-		Assert.True(s.P1.transform.position.x > x + 0.2f);
+		Assert.True(StickMovesPlayerOne());
 		Assert.Empty(Host.Errors);
 	}
 

@@ -26,21 +26,6 @@ public class SpecialTests : SceneTest
 		return esp;
 	}
 
-	/// <summary>One of the six advanced enemies, as its prefab holds it (model with Animator, agent, 3 sounds).</summary>
-	static T Adv<T>(string name, Vector3 pos, string tag = "InimigoAdv", GameObject parent = null) where T : InimigoAdvSrc
-	{
-		var go = Make(name, parent, tag);
-		go.transform.position = pos;
-		var model = Make("Model", go);
-		model.AddComponent<Animator>();
-		go.AddComponent<NavMeshAgent>().speed = 2f;
-		for (int i = 0; i < 3; i++) go.AddComponent<AudioSource>();
-		go.AddComponent<CapsuleCollider>().isTrigger = true;
-		var a = go.AddComponent<T>();
-		a.model = model; a.nome = name; a.foto = Resources.Load<Sprite>("Fotos/" + name);
-		return a;
-	}
-
 	/// <summary>The wanted poster (inactive): CartazSrc with photo, name and reward.</summary>
 	static CartazSrc Poster()
 	{
@@ -72,7 +57,7 @@ public class SpecialTests : SceneTest
 	/// <summary>The boss (an advanced enemy, inactive, tag set by Introducao) in place of Level's stand-in.</summary>
 	static T Boss<T>(LevelScene s, Vector3 pos) where T : InimigoAdvSrc
 	{
-		var boss = Adv<T>(typeof(T).Name.Replace("Src", ""), pos, "Untagged", s.Mestre.gameObject);
+		var boss = Level.Adv<T>(typeof(T).Name.Replace("Src", ""), pos, "Untagged", s.Mestre.gameObject);
 		boss.gameObject.SetActive(false);
 		s.Mestre.inimigo = boss.gameObject;
 		s.Mestre.reward = 800;
@@ -128,8 +113,8 @@ public class SpecialTests : SceneTest
 		var esp = Especial(s, new Vector3(2, 0, 0));
 		var engaged = Level.Enemy(new Vector3(3, 0, 0.5f), 0, "Inimigo1");
 		var idle = Level.Enemy(new Vector3(6, 0, 0), 0, "Inimigo2");
-		var adv = Adv<MachadoSrc>("Machado", new Vector3(4, 0, 0));
-		var advIdle = Adv<ProtegidoSrc>("Protegido", new Vector3(7, 0, 0));
+		var adv = Level.Adv<MachadoSrc>("Machado", new Vector3(4, 0, 0));
+		var advIdle = Level.Adv<ProtegidoSrc>("Protegido", new Vector3(7, 0, 0));
 		Host.Run(8f);
 		engaged.EnableAI(null);
 		adv.EnableAI(null);
@@ -284,11 +269,7 @@ public class SpecialTests : SceneTest
 		Make("Mestre_2").transform.position = new Vector3(3, 0, -1);
 		Host.Run(8f);
 		s.P1Src.health = 10; s.P1Src.lifes = 0; s.P1Src.continues = 2;
-		var punch = Make("InimigoPunch", tag: "Inimigo");                // an enemy's punch on player 1
-		Make("golpe", punch, "Golpe").AddComponent<SphereCollider>().isTrigger = true;
-		punch.transform.position = s.P1.transform.position;
-		Host.Step();
-		Object.Destroy(punch);
+		Level.EnemyPunch(s.P1);
 		Host.Run(2.5f);
 		Assert.True(s.Menu.contp1.activeSelf);
 		var body = s.P1.transform.position;
@@ -401,7 +382,7 @@ public class SpecialTests : SceneTest
 	public void AdvancedEnemyFromAWaveDiesAfterTenHitsOnTheHudBar()
 	{
 		var s = Started();
-		var adv = Adv<GiradorSrc>("Girador", new Vector3(5, 0, 0));
+		var adv = Level.Adv<GiradorSrc>("Girador", new Vector3(5, 0, 0));
 		var go = Make("CamSpawn1");
 		go.SetActive(false);
 		var spawn = go.AddComponent<CamSpawnSrc>();
@@ -440,7 +421,7 @@ public class SpecialTests : SceneTest
 	{
 		var s = Started(mestre: true);
 		Especial(s, new Vector3(2, 0, 0));
-		var boss = Adv<MachadoSrc>("Machado", new Vector3(5, 0, 0), "Mestre");
+		var boss = Level.Adv<MachadoSrc>("Machado", new Vector3(5, 0, 0), "Mestre");
 		Host.Run(8f);
 		boss.EnableAI(s.Mestre.gameObject);                            // as Introducao engages it
 		s.Hud.clock.SetActive(false);                                // and hides the clock
