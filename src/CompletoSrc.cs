@@ -183,9 +183,9 @@ public class CompletoSrc : MonoBehaviour {
 				// total saved at the previous level. Example: 5200 + 800 - 4000 = 2000.
 				float tot_p1 = plr1.pontos + vlr - PlayerPrefs.GetInt("P1_" + game.slot + "_" + game.LevelPrev(game.level) + "_POINTS"); 
 
-				// Whole number of continues earned; the fraction is cut off by splitting the text
-				// form at '.'. Example: 2000 / 500 = 4.
-				n_conts_p1 = float.Parse((tot_p1 / game.div_conts).ToString().Split('.')[0]);
+				// Whole number of continues earned; the cast cuts the fraction off. Example:
+				// 2000 / 500 = 4.
+				n_conts_p1 = (int)(tot_p1 / game.div_conts);
 				if (n_conts_p1 > game.stt_continues){
 					n_conts_p1 = game.stt_continues;
 				}
@@ -200,7 +200,7 @@ public class CompletoSrc : MonoBehaviour {
 				// truncation above.
 				plr1.continues = plr1.continues + int.Parse(n_conts_p1.ToString());
 
-				n_espec_p1 = float.Parse((tot_p1 / game.div_specs).ToString().Split('.')[0]);
+				n_espec_p1 = (int)(tot_p1 / game.div_specs);
 				if (n_espec_p1 > game.stt_especiais){
 					n_espec_p1 = game.stt_especiais;
 				}					
@@ -228,7 +228,7 @@ public class CompletoSrc : MonoBehaviour {
 				// use vlr/2.
 				float tot_p1 = plr1.pontos + vlr/2 - PlayerPrefs.GetInt("P1_" + game.slot + "_" + game.LevelPrev(game.level) + "_POINTS");
 
-				n_conts_p1 = float.Parse((tot_p1 / game.div_conts).ToString().Split('.')[0]);
+				n_conts_p1 = (int)(tot_p1 / game.div_conts);
 				if (n_conts_p1 > game.stt_continues){
 					n_conts_p1 = game.stt_continues;
 				}
@@ -239,7 +239,7 @@ public class CompletoSrc : MonoBehaviour {
 		
 				plr1.continues = plr1.continues + int.Parse(n_conts_p1.ToString());
 
-				n_espec_p1 = float.Parse((tot_p1 / game.div_specs).ToString().Split('.')[0]);
+				n_espec_p1 = (int)(tot_p1 / game.div_specs);
 				if (n_espec_p1 > game.stt_especiais){
 					n_espec_p1 = game.stt_especiais;
 				}					
@@ -253,7 +253,7 @@ public class CompletoSrc : MonoBehaviour {
 				plr1.especiais = plr1.especiais + int.Parse(n_espec_p1.ToString());
 
 				tot_p1 = tot_p1 + PlayerPrefs.GetInt("P1_" + game.slot + "_" + game.LevelPrev(game.level) + "_POINTS");
-				PlayerPrefs.SetInt("P1_" + game.slot + "_" + game.level + "_POINTS", int.Parse(tot_p1.ToString()));
+				PlayerPrefs.SetInt("P1_" + game.slot + "_" + game.level + "_POINTS", (int)tot_p1);
 				PlayerPrefs.SetInt("P1_" + game.slot + "_" + game.level + "_CONTINUES", plr1.continues);
 				PlayerPrefs.SetInt("P1_" + game.slot + "_" + game.level + "_LIFES", plr1.lifes);
 				PlayerPrefs.SetInt("P1_" + game.slot + "_" + game.level + "_SPECIALS", plr1.especiais);
@@ -263,7 +263,7 @@ public class CompletoSrc : MonoBehaviour {
 				// keys.
 				float tot_p2 = plr2.pontos + vlr/2 - PlayerPrefs.GetInt("P2_" + game.slot + "_" + game.LevelPrev(game.level) + "_POINTS");
 
-				n_conts_p2 = float.Parse((tot_p2 / game.div_conts).ToString().Split('.')[0]);
+				n_conts_p2 = (int)(tot_p2 / game.div_conts);
 				if (n_conts_p2 > game.stt_continues){
 					n_conts_p2 = game.stt_continues;
 				}
@@ -273,9 +273,12 @@ public class CompletoSrc : MonoBehaviour {
 				}
 				plr2.continues = plr2.continues + int.Parse(n_conts_p2.ToString());
 				
-				n_espec_p2 = float.Parse((tot_p2 / game.div_specs).ToString().Split('.')[0]);
+				n_espec_p2 = (int)(tot_p2 / game.div_specs);
 				if (n_espec_p2 > game.stt_especiais){
 					n_espec_p2 = game.stt_especiais;
+				}
+				if (n_espec_p2 < 0){
+					n_espec_p2 = 0;
 				}
 				int vlr_specs2 = game.stt_especiais - plr2.especiais;
 				if (n_espec_p2 > vlr_specs2){
@@ -284,7 +287,7 @@ public class CompletoSrc : MonoBehaviour {
 				plr2.especiais = plr2.especiais + int.Parse(n_espec_p2.ToString());
 			
 				tot_p2 = tot_p2 + PlayerPrefs.GetInt("P2_" + game.slot + "_" + game.LevelPrev(game.level) + "_POINTS");
-				PlayerPrefs.SetInt("P2_" + game.slot + "_" + game.level + "_POINTS", int.Parse(tot_p2.ToString()));
+				PlayerPrefs.SetInt("P2_" + game.slot + "_" + game.level + "_POINTS", (int)tot_p2);
 				PlayerPrefs.SetInt("P2_" + game.slot + "_" + game.level + "_CONTINUES", plr2.continues);
 				PlayerPrefs.SetInt("P2_" + game.slot + "_" + game.level + "_LIFES", plr2.lifes);
 				PlayerPrefs.SetInt("P2_" + game.slot + "_" + game.level + "_SPECIALS", plr2.especiais);
@@ -476,7 +479,7 @@ public class CompletoSrc : MonoBehaviour {
 		// Example: start 1000, reward 100 stops at 1105 and then shows 1100.
 		if (p1p >= p1o + rwd){
 			CancelInvoke("ContPlrs1");
-			plrs1_pontos.text = "$ " + (p1o + rwd).ToString().Split('.')[0];
+			plrs1_pontos.text = "$ " + ((int)(p1o + rwd)).ToString();
 			p1p_do = false;
 		}	
 	}
@@ -488,7 +491,7 @@ public class CompletoSrc : MonoBehaviour {
 		// In two-player mode each counter only goes up to half the reward.
 		if (p1p >= p1o + rwd/2){
 			CancelInvoke("ContP1");
-			pontos1.text = "$ " + (p1o + rwd/2).ToString().Split('.')[0];
+			pontos1.text = "$ " + ((int)(p1o + rwd/2)).ToString();
 			p1p_do = false;
 		}
 	}
@@ -499,7 +502,7 @@ public class CompletoSrc : MonoBehaviour {
 		GetComponents<AudioSource>()[0].Play();
 		if (p2p >= p2o + rwd/2){
 			CancelInvoke("ContP2");
-			pontos2.text = "$ " + (p2o + rwd/2).ToString().Split('.')[0];
+			pontos2.text = "$ " + ((int)(p2o + rwd/2)).ToString();
 			p2p_do = false;
 		}
 	}	

@@ -130,8 +130,8 @@ public class HudSrc : MonoBehaviour
 	/// </summary>
 	public void Dialog (GameObject obj, int sd, string texto, bool nocontrol = false)
 	{
-		ncontrol = nocontrol;
 		if (!dialogs.activeSelf) {
+			ncontrol = nocontrol;
 			GameSrc gsrc = GameObject.Find ("Game").GetComponent<GameSrc> ();
 			digitar = texto;
 			Sprite img = null;

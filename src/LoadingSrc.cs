@@ -57,7 +57,7 @@ public class LoadingSrc : MonoBehaviour {
 
 		// Saved format: date - player count - level name;player1;player2;scene, with player2 as 0
 		// in one-player games.
-		string data = System.DateTime.Now.ToString("MM/dd/yyyy HH:mm tt") + " - ";
+		string data = System.DateTime.Now.ToString("MM/dd/yyyy hh:mm tt") + " - ";
 		if (PlayerPrefs.GetInt("PLAYERS_" + s) == 1)
 			data += "1 PLAYER - " + lvl + ";" + PlayerPrefs.GetInt("PLAYER1_" + s) + ";0;" + level;
 		else if (PlayerPrefs.GetInt("PLAYERS_" + s) == 2)

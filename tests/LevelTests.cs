@@ -366,6 +366,7 @@ public class LevelTests : SceneTest
 		Assert.Equal(p.nome, s.Hud.d_nomep1.text);
 		Assert.False(s.Control1.activeSelf);
 		Assert.False(s.Control2.activeSelf);
+		s.Hud.Dialog(s.Game.player2, 2, "Me too", true);     // ignored while the first is shown
 
 		Scaled(0.6f);
 		string typed = s.Hud.dialogTxt.text;

@@ -375,7 +375,8 @@ public class MenuTests : SceneTest
 
 	/// <summary>
 	/// A level whose boss ends it at once (direto): stats saved by Level_B, the players' scores set,
-	/// then the boss camera trigger fires and the tally runs to its end.
+	/// then the boss camera trigger fires and the tally runs to its end, on a device whose decimal
+	/// separator is a comma.
 	/// </summary>
 	static (LevelScene s, CompletoSrc done) FinishLevel(string scene, int players, float reward, params int[] scores)
 	{
@@ -405,7 +406,12 @@ public class MenuTests : SceneTest
 		s.CbCam.AddComponent<Rigidbody>();
 		trigger.transform.position = s.CbCam.transform.position;
 		trigger.SetActive(true);
-		Host.Run(16f);
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try { Host.Run(16f); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 		return (s, done);
 	}
 
@@ -435,7 +441,7 @@ public class MenuTests : SceneTest
 	[Fact]
 	public void TwoPlayersShareTheRewardAndTheLastLevelEnds()
 	{
-		var (s, done) = FinishLevel("Level_I", 2, 3000, 5000, 4000);
+		var (s, done) = FinishLevel("Level_I", 2, 3001, 5000, 4000);     // half the reward is 1500.5
 		Assert.Equal(s.P1.transform.position.y, s.Game.player2.transform.position.y);   // neither is moved
 		Assert.Equal(6500, PlayerPrefs.GetInt("P1_1_I_POINTS"));
 		Assert.Equal(5500, PlayerPrefs.GetInt("P2_1_I_POINTS"));
