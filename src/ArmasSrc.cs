@@ -147,7 +147,9 @@ public class ArmasSrc : MonoBehaviour
 					md.SetActive(true);
 				}
 			}
-			// Awake runs again to set model, uses and flashing for the new active child.
+			// Awake runs again to set model, uses and flashing for the new active child; a cycle
+			// its first run at Instantiate started is cancelled, so only one is left.
+			CancelInvoke();
 			Awake();
 		}
 	}
@@ -176,7 +178,7 @@ public class ArmasSrc : MonoBehaviour
 		if(other.gameObject.tag=="Player" && other.gameObject!=dono && !blocks.Contains(other.gameObject))
 		{
 			plr = other.gameObject;
-			StartCoroutine(ChkItem());
+			StartCoroutine("ChkItem");
 			if(direto){
 				StartCoroutine(PegarItem(plr));
 			}
@@ -255,9 +257,13 @@ public class ArmasSrc : MonoBehaviour
 			{
 				plr.GetComponent<PlayerSrc>().pegar = null;
 				plr = null;
-				// ChkItem was started by reference, so this by-name stop does not end it; the loop
-				// ends because plr is null.
+				// ChkItem was started by name, so this stops every loop it has running.
 				StopCoroutine("ChkItem");
+			}
+			else if(other.gameObject.tag=="Player" && other.gameObject.GetComponent<PlayerSrc>().pegar==this.gameObject)
+			{
+				// A player who stood here before the other one came leaves with it unmarked.
+				other.gameObject.GetComponent<PlayerSrc>().pegar = null;
 			}
 
 			if(other.gameObject==this.dono){

@@ -67,7 +67,7 @@ public class EspecsSrc : MonoBehaviour
 
 		if (other.gameObject.tag == "Player") {
 			plr = other.gameObject;
-			StartCoroutine (ChkItem ());
+			StartCoroutine ("ChkItem");
 		}
 	}
 
@@ -136,10 +136,11 @@ public class EspecsSrc : MonoBehaviour
 				if (plr == other.gameObject) {
 					plr.GetComponent<PlayerSrc> ().pegar = null;
 					plr = null;
-					// Only the string overload of StopCoroutine stops a coroutine, and ChkItem was
-					// started by reference, so this call has no effect; the loop ends on its own
-					// because plr is now null.
+					// ChkItem was started by name, so this stops every loop it has running.
 					StopCoroutine ("ChkItem");
+				} else if (other.gameObject.GetComponent<PlayerSrc> ().pegar == gameObject) {
+					// A player who stood here before the other one came leaves with it unmarked.
+					other.gameObject.GetComponent<PlayerSrc> ().pegar = null;
 				}
 
 			}

@@ -52,7 +52,7 @@ public class LifesSrc : MonoBehaviour {
 			return;
 		if (other.gameObject.tag == "Player") {
 			plr = other.gameObject;
-			StartCoroutine(ChkItem());
+			StartCoroutine("ChkItem");
 		}
 	}
 
@@ -106,6 +106,9 @@ public class LifesSrc : MonoBehaviour {
 			plr.GetComponent<PlayerSrc>().pegar = null;
 			plr = null;
 			StopCoroutine("ChkItem");
+		} else if (model != null && other.gameObject.tag == "Player" && other.gameObject.GetComponent<PlayerSrc>().pegar == gameObject) {
+			// A player who stood here before the other one came leaves with it unmarked.
+			other.gameObject.GetComponent<PlayerSrc>().pegar = null;
 		}
 	}
 

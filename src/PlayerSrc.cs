@@ -1293,7 +1293,7 @@ public class PlayerSrc : MonoBehaviour {
                 }
                 this.StopCoroutine("Clq_Acao");
                 // Restarts the 0.3 s timer that frees clq_acao and resets the pose.
-                this.StartCoroutine(this.Clq_Acao(0.3f));
+                this.StartCoroutine("Clq_Acao", 0.3f);
         } else if (!valor) {
             this.clq_lock = false;
         }

@@ -86,7 +86,7 @@ public class PontosSrc : MonoBehaviour {
 		}
 		if(model!=null && other.gameObject.tag=="Player"){
 			plr=other.gameObject;
-			StartCoroutine(ChkItem());
+			StartCoroutine("ChkItem");
 		}
 	}
 	void OnTriggerExit(Collider other){
@@ -97,6 +97,9 @@ public class PontosSrc : MonoBehaviour {
 			plr.GetComponent<PlayerSrc>().pegar=null;
 			plr=null;
 			StopCoroutine("ChkItem");
+		}else if(other.gameObject.tag=="Player" && other.gameObject.GetComponent<PlayerSrc>().pegar==gameObject){
+			// A player who stood here before the other one came leaves with it unmarked.
+			other.gameObject.GetComponent<PlayerSrc>().pegar=null;
 		}
 	}
 
