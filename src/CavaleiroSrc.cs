@@ -98,7 +98,7 @@ public class CavaleiroSrc : MonoBehaviour
 	{
 		// State changes are ignored once Die is set or while em_espec holds. With no active
 		// player, the wanted state is kept in prstate and WAIT resumes it when a player shows up.
-		if (!anim.GetBool ("Die") && !game.em_espec) {
+		if (!man.GetBool ("Die") && !game.em_espec) {
 			bool found = false;
 			GameObject[] objectsWithTag = GameObject.FindGameObjectsWithTag ("Player"); 
 			foreach (GameObject plr in objectsWithTag) { 

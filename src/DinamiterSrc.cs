@@ -22,8 +22,8 @@ public class DinamiterSrc : MonoBehaviour
 
     /// <summary>
     /// One throw takes 1 + 0.3 + 0.4 + 1 s plus a wait of 3, 4 or 5 s, so 5.7 to 7.7 s per cycle.
-    /// The loop never ends. The throw force is multiplied by Time.deltaTime, so its strength varies
-    /// with frame rate.
+    /// The loop never ends. The throw force is scaled by the physics step, not the frame time, so its
+    /// strength is the same at any frame rate.
     /// </summary>
     IEnumerator Lancar()
     {
@@ -56,7 +56,7 @@ public class DinamiterSrc : MonoBehaviour
             Rigidbody rig = dn.GetComponent<Rigidbody>();
 
             // Adiciona uma força na Dinamite criada.
-            rig.AddForce(transform.forward * 11000f * Time.deltaTime);
+            rig.AddForce(transform.forward * 11000f * Time.fixedDeltaTime);
 
 
             // Espera 1 segundo.

@@ -214,7 +214,8 @@ public class InimigoSrc:PersonagemSrc
         SetRenders();
 
         //Coroutine
-        StartCoroutine(AI());
+        // AI is started by name, so Hit's StopCoroutine("AI") ends it before starting the next.
+        StartCoroutine("AI");
         StartCoroutine(Side());
         StartCoroutine(Walk());
         StartCoroutine(FootSteps());
@@ -618,7 +619,7 @@ public class InimigoSrc:PersonagemSrc
         XOver = 0.2f; ZOver = 0.05f;
         }
 
-        if(player==null){ ChangeState(TState.IDLE); yield return null;}
+        if(player==null){ ChangeState(TState.IDLE); yield return null; continue;}
         else if(!player.activeSelf){ ChangeState(TState.IDLE); yield return null; }
         float ptX = player.transform.position.x + UnityEngine.Random.Range(-XOver,XOver);
         float ptZ = player.transform.position.z;
@@ -710,7 +711,7 @@ public class InimigoSrc:PersonagemSrc
         float rnd = UnityEngine.Random.Range(0,1000);
         if(rnd < 900)
         {
-            if((transform.position - player.transform.position).magnitude <= h_dist){
+            if(player != null && (transform.position - player.transform.position).magnitude <= h_dist){
             ChangeState(TState.APPROACH);
             }
         }
@@ -950,9 +951,10 @@ public class InimigoSrc:PersonagemSrc
         case TState.WAIT: 
 
         // Each frame the enemy is pinned 0.6 units along -x from the boat centre and faces the
-        // player. A player must already be known.
+        // player. With no player known yet, CheckPlayer has set IDLE and there is nobody to face.
         if(boat!=null){ 
         CheckPlayer(); 
+        if(player==null){ break; }
         Vector3 DstBoat = new Vector3(-0.6f,0f,0f);
         transform.rotation = boat.transform.rotation;
         Quaternion nr = Quaternion.LookRotation(player.transform.position - transform.position);
@@ -970,15 +972,15 @@ public class InimigoSrc:PersonagemSrc
         if(boat!=null && !abordou){
         CheckPlayer();
         transform.rotation = boat.transform.rotation;
+        float mag=0f;
+        // The enemy walks at 0.7 units/s toward the player, turning after them each step, until
+        // within 0.45, then takes over the player's boat. abordou stops this from repeating.
+        while(true){
         Quaternion nr = Quaternion.LookRotation(player.transform.position - 
         transform.position);
         nr.x=0f; nr.z=0f;
 
         transform.rotation = nr;
-        float mag=0f;
-        // The enemy walks at 0.7 units/s until within 0.45 of the player, then takes over the
-        // player's boat. abordou stops this from repeating.
-        while(true){
         transform.position += transform.forward * 0.7f * Time.deltaTime;
         mag = (transform.position - player.transform.position).magnitude;
         if(mag <= 0.45f){
@@ -1302,8 +1304,9 @@ public class InimigoSrc:PersonagemSrc
     if(m_tonto!=null){
     Destroy(m_tonto);
     }
+    // Direct write, because ChangeState cannot leave DIZZY.
     if(state == TState.DIZZY){
-    ChangeState(TState.IDLE);
+    state = TState.IDLE;
     }
 
     ClearAnims();

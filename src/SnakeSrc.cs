@@ -38,8 +38,8 @@ public class SnakeSrc : MonoBehaviour
         
         // Both loops start while state is "none", which IA skips, so nothing happens until
         // EnableAI.
-        StartCoroutine(CheckAttack());
-        StartCoroutine(IA());
+        StartCoroutine("CheckAttack");
+        StartCoroutine("IA");
 
 		Invoke("EnableAI", 2);
     }
@@ -180,11 +180,11 @@ public class SnakeSrc : MonoBehaviour
             {
                 if (ls_state != nstate)
                 {
-                    // The string form stops only coroutines started by name; IA is started from
-                    // its IEnumerator.
+                    // The string form stops only coroutines started by name, so IA is always
+                    // started by name.
                     StopCoroutine("IA");
                     state = nstate;
-                    StartCoroutine(IA());
+                    StartCoroutine("IA");
                 }
                 else
                 {
@@ -268,7 +268,7 @@ public class SnakeSrc : MonoBehaviour
                             // attacks guards against a second pass of this case while one is still
                             // yielding.
                             attacks = true;
-                            if (!target.activeSelf)
+                            if (target == null || !target.activeSelf)
                             {
                                 Targets(null);
                                 yield return new WaitForSeconds(1);

@@ -424,9 +424,13 @@ public class VoadorSrc : MonoBehaviour
 	IEnumerator Subir (float nova)
 	{
 		// Mathf.Lerp clamps t, so whenever 50 × deltaTime ≥ 1 (deltaTime ≥ 0.02) alt lands exactly
-		// on nova.
+		// on nova. On shorter frames float rounding can hold it a hair short, so it is set there
+		// once that close.
 		while (alt != nova) {
 			alt = Mathf.Lerp (alt, nova, 50 * Time.deltaTime);
+			if (System.Math.Abs (alt - nova) < 0.001f) {
+				alt = nova;
+			}
 			yield return new WaitForEndOfFrame();
 		}
 	}

@@ -33,8 +33,8 @@ public class WolfSrc : MonoBehaviour
         state = "none";
         ls_state = "none";
         
-        StartCoroutine(CheckAttack());
-        StartCoroutine(IA());
+        StartCoroutine("CheckAttack");
+        StartCoroutine("IA");
         StartCoroutine(FootSteps());
 
 		Invoke("EnableAI", 2);
@@ -204,7 +204,7 @@ public class WolfSrc : MonoBehaviour
                 {
                     StopCoroutine("IA");
                     state = nstate;
-                    StartCoroutine(IA());
+                    StartCoroutine("IA");
                 }
                 else
                 {
@@ -283,7 +283,7 @@ public class WolfSrc : MonoBehaviour
                         {
                             // Guards against a second pass while one attack is still yielding.
                             attacks = true;
-                            if (!target.activeSelf)
+                            if (target == null || !target.activeSelf)
                             {
                                 Targets(null);
                                 yield return new WaitForSeconds(1);

@@ -220,8 +220,21 @@ public class EnemyTests : SceneTest
 		Assert.Equal(11.4f, e.transform.position.x, 3);
 		Strike(e);
 		Assert.Equal(PersonagemSrc.TState.ABOARD, e.state);
+		Host.Run(0.5f);
+		P.transform.position += new Vector3(0, 0, 0.8f);             // the player steps aside: it turns after them
 		Host.Run(2.5f);
-		Assert.InRange(e.transform.position.x, 10.3f, 10.5f);
+		Assert.InRange((e.transform.position - P.transform.position).magnitude, 0.4f, 0.45f);
+		Assert.False(Anim(e).GetBool("Forward"));
+
+		// One that comes in with no player within 6 units goes idle on its boat.
+		var far = Enemy(new Vector3(30, 0, 0), name: "Inimigo2");
+		far.boat = Make("Boat2");
+		far.boat.transform.position = new Vector3(30, 0, 0);
+		far.clamped = true;
+		Host.Step();
+		far.EnableAI(null);
+		Host.Run(0.5f);
+		Assert.Equal(PersonagemSrc.TState.IDLE, far.state);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -342,6 +355,8 @@ public class EnemyTests : SceneTest
 		var at = new Vector3(v.transform.position.x, 0, v.transform.position.z);
 		Assert.Contains(pontos.Skip(1), p => (p.transform.position - at).magnitude < 0.3f);
 		Assert.True(RunUntil(() => v.flash.activeSelf, 0.3f));
+		for (float t = 0; t < 6 && v.alt != 10; t += 0.004f) Host.Step(0.004f);   // 250 frames a second
+		Assert.Equal(10, v.alt);                                     // it still lands on the next height
 
 		Strike(v);
 		Assert.Equal(90, v.health);
@@ -386,12 +401,15 @@ public class EnemyTests : SceneTest
 		Assert.True(RunUntil(() => Ps.health < 100, 8));
 		Assert.Equal(90, Ps.health);
 		Assert.True(anim.GetBool("Attack"));
+		Host.Run(1.2f);                                              // the hiss from before the bite ends
+		Assert.False(RunUntil(() => snake.GetComponents<AudioSource>()[0].isPlaying, 4));   // it bites on: no second IA loop hovering
+		Assert.Equal(70, Ps.health);
 		Strike(snake);
 		Assert.Equal("runaway", snake.state);
 		var home = new Vector3(12.5f, 0, 0.5f);
 		Assert.True(RunUntil(() => (snake.transform.position - home).magnitude < 0.01f, 5));
 		Assert.True(RunUntil(() => snake == null, 1));
-		Assert.Equal(90, Ps.health);
+		Assert.Equal(70, Ps.health);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -415,10 +433,39 @@ public class EnemyTests : SceneTest
 		Assert.True(RunUntil(() => Ps.health < 100, 11));
 		Assert.Equal(90, Ps.health);
 		Assert.True(anim.GetBool("Attack1") || anim.GetBool("Attack2"));
+		Host.Run(1.2f);                                              // the hiss from before the bite ends
+		Assert.False(RunUntil(() => wolf.GetComponents<AudioSource>()[1].isPlaying, 4));    // it bites on: no second IA loop hovering
+		Assert.Equal(70, Ps.health);
 		Shoot(wolf);
 		Assert.True(anim.GetBool("Hit"));
 		Assert.True(RunUntil(() => wolf == null, 5));
-		Assert.Equal(90, Ps.health);
+		Assert.Equal(70, Ps.health);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData("Snake")]
+	[InlineData("Wolf")]
+	public void AnimalWhosePlayerIsGoneWaitsForOneAlive(string tag)
+	{
+		Host.Reset("Level_A");
+		Level.Save(players: 2);
+		var two = Level.Build();
+		two.Rbrn1.transform.position = new Vector3(10, 0, 0);
+		two.Rbrn2.transform.position = new Vector3(10, 0, 0.2f);
+		two.Starter.transform.position = new Vector3(13, 0, 0);
+		Host.Run(1.1f);
+		var p1 = two.P1Src; var p2 = two.Game.player2.GetComponent<PlayerSrc>();
+		var pos = new Vector3(12.5f, 0, 0.5f);
+		MonoBehaviour animal = tag == "Snake" ? Animal<SnakeSrc>(tag, pos, 4) : Animal<WolfSrc>(tag, pos, 6);
+		Assert.True(RunUntil(() => p1.health < 100 || p2.health < 100, 11));
+		var (bitten, other) = p1.health < 100 ? (p1, p2) : (p2, p1);
+		bitten.gameObject.SetActive(false);                          // gone to its continue panel
+		other.health = 0;                                             // the one left is down
+		Host.Run(3f);
+		Assert.Empty(Host.Errors);
+		other.health = 100;
+		Assert.True(RunUntil(() => other.health < 100, 6));          // it finds the one back on its feet
 		Assert.Empty(Host.Errors);
 	}
 
@@ -497,7 +544,7 @@ public class EnemyTests : SceneTest
 		Assert.True(RunUntil(() => GameObject.FindGameObjectsWithTag("Dinamite").Any(), 1));
 		var stick = GameObject.FindGameObjectsWithTag("Dinamite").Single();
 		Assert.True(anim.GetBool("Throw"));
-		Assert.True(stick.GetComponent<Rigidbody>().velocity.x < 0);
+		Assert.Equal(-220f, stick.GetComponent<Rigidbody>().velocity.x, 2);   // 11000 over one physics step, at any frame rate
 		Assert.Equal(0.8f, stick.transform.position.y, 3);
 		Assert.Empty(Host.Errors);
 	}

@@ -25,6 +25,8 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float time => (float)Host.time;
 		public static float timeScale { get; set; } = 1f;
+		/// <summary>The physics step, the engine's default.</summary>
+		public static float fixedDeltaTime { get; } = 0.02f;
 	}
 
 	public static class Debug
