@@ -1,5 +1,7 @@
 using System.Collections;
 
+using System.Collections.Generic;
+
 using UnityEngine;
 
 using UnityEngine.SceneManagement;
@@ -42,7 +44,8 @@ public class EspecialSrc : MonoBehaviour
 
     bool girar;
 
-    float bk_speed_mst;
+    // Each frozen unit's agent speed, kept by unit so that each resumes at its own.
+    Dictionary<GameObject, float> bk_speed_mst = new Dictionary<GameObject, float>();
 
     bool clock;
 
@@ -1400,9 +1403,8 @@ public class EspecialSrc : MonoBehaviour
 
 
 
-        // Enemies and creatures are released at 0.8, not 1, and this same value is also written as
-        // their NavMeshAgent speed. Example: an agent whose speed was 3.5 before the freeze comes
-        // back at 0.8.
+        // Enemies and creatures are released at animator speed 0.8, not 1. Their NavMeshAgent is
+        // stopped on freeze and gets back the speed it had then: an agent at 3.5 comes back at 3.5.
         if (!vlr)
 
         {
@@ -1431,7 +1433,15 @@ public class EspecialSrc : MonoBehaviour
 
             {
 
-                ini.GetComponent<NavMeshAgent>().speed = val;
+                if (vlr)
+
+                {
+
+                    bk_speed_mst[ini] = ini.GetComponent<NavMeshAgent>().speed;
+
+                }
+
+                ini.GetComponent<NavMeshAgent>().speed = vlr ? val : bk_speed_mst.GetValueOrDefault(ini, ini.GetComponent<NavMeshAgent>().speed);
 
             }
 
@@ -1467,7 +1477,15 @@ public class EspecialSrc : MonoBehaviour
 
             {
 
-                wf.GetComponent<NavMeshAgent>().speed = val;
+                if (vlr)
+
+                {
+
+                    bk_speed_mst[wf] = wf.GetComponent<NavMeshAgent>().speed;
+
+                }
+
+                wf.GetComponent<NavMeshAgent>().speed = vlr ? val : bk_speed_mst.GetValueOrDefault(wf, wf.GetComponent<NavMeshAgent>().speed);
 
             }
 
@@ -1503,7 +1521,15 @@ public class EspecialSrc : MonoBehaviour
 
             {
 
-                cb.GetComponent<NavMeshAgent>().speed = val;
+                if (vlr)
+
+                {
+
+                    bk_speed_mst[cb] = cb.GetComponent<NavMeshAgent>().speed;
+
+                }
+
+                cb.GetComponent<NavMeshAgent>().speed = vlr ? val : bk_speed_mst.GetValueOrDefault(cb, cb.GetComponent<NavMeshAgent>().speed);
 
             }
 
@@ -1581,11 +1607,9 @@ public class EspecialSrc : MonoBehaviour
                     // here.
                     mst.GetComponent<CavaleiroSrc>().state = PersonagemSrc.TState.NONE;
 
-                    // bk_speed_mst is a single field shared across every boss and advanced enemy.
-                    // Each freeze overwrites it, so on release all of them get the speed of the
-                    // last one frozen. Example: speeds 2 and 4 frozen in that order both resume at
-                    // 4.
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    // bk_speed_mst keeps each boss's and advanced enemy's own speed: speeds 2 and 4
+                    // frozen together resume at 2 and 4. One not frozen here keeps its speed.
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -1613,7 +1637,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<CavaleiroSrc>().state = mst.GetComponent<CavaleiroSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -1647,7 +1671,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<ProtegidoSrc>().state = ProtegidoSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -1667,7 +1691,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<ProtegidoSrc>().state = mst.GetComponent<ProtegidoSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -1695,7 +1719,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<FaquistaSrc>().state = FaquistaSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -1715,7 +1739,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<FaquistaSrc>().state = mst.GetComponent<FaquistaSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -1743,7 +1767,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<MachadoSrc>().state = MachadoSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -1763,7 +1787,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<MachadoSrc>().state = mst.GetComponent<MachadoSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -1791,7 +1815,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<DomadorSrc>().state = DomadorSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -1811,7 +1835,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<DomadorSrc>().state = mst.GetComponent<DomadorSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -1839,7 +1863,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<GiradorSrc>().state = GiradorSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -1865,7 +1889,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<GiradorSrc>().state = mst.GetComponent<GiradorSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -1899,7 +1923,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<VoadorSrc>().state = PersonagemSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -1923,7 +1947,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<VoadorSrc>().state = mst.GetComponent<VoadorSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -1955,7 +1979,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<SumidorSrc>().state = SumidorSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -1983,7 +2007,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<SumidorSrc>().state = mst.GetComponent<SumidorSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -2030,7 +2054,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<CavaleiroSrc>().state = PersonagemSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -2054,7 +2078,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<CavaleiroSrc>().state = mst.GetComponent<CavaleiroSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -2086,7 +2110,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<ProtegidoSrc>().state = ProtegidoSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -2104,7 +2128,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<ProtegidoSrc>().state = mst.GetComponent<ProtegidoSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -2130,7 +2154,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<FaquistaSrc>().state = FaquistaSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -2148,7 +2172,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<FaquistaSrc>().state = mst.GetComponent<FaquistaSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -2174,7 +2198,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<MachadoSrc>().state = MachadoSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -2192,7 +2216,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<MachadoSrc>().state = mst.GetComponent<MachadoSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -2220,7 +2244,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<DomadorSrc>().state = DomadorSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -2238,7 +2262,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<DomadorSrc>().state = mst.GetComponent<DomadorSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -2264,7 +2288,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<GiradorSrc>().state = GiradorSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -2282,7 +2306,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<GiradorSrc>().state = mst.GetComponent<GiradorSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -2308,7 +2332,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<VoadorSrc>().state = PersonagemSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -2330,7 +2354,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<VoadorSrc>().state = mst.GetComponent<VoadorSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -2360,7 +2384,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<SumidorSrc>().state = SumidorSrc.TState.NONE;
 
-                    bk_speed_mst = mst.GetComponent<NavMeshAgent>().speed;
+                    bk_speed_mst[mst] = mst.GetComponent<NavMeshAgent>().speed;
 
                     mst.GetComponent<NavMeshAgent>().speed = 0f;
 
@@ -2386,7 +2410,7 @@ public class EspecialSrc : MonoBehaviour
 
                     mst.GetComponent<SumidorSrc>().state = mst.GetComponent<SumidorSrc>().estate;
 
-                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst;
+                    mst.GetComponent<NavMeshAgent>().speed = bk_speed_mst.GetValueOrDefault(mst, mst.GetComponent<NavMeshAgent>().speed);
 
                     mst.GetComponents<AudioSource>()[0].mute = false;
 
@@ -2410,10 +2434,14 @@ public class EspecialSrc : MonoBehaviour
 
 
 
-        // The next wave is scheduled 0.5 s after release and only on release, but this runs on
-        // freeze as well. The freeze call comes at the start of Especial, so a wave may be
-        // scheduled during the cinematic.
-        Invoke("CT_Ordas", 0.5f);
+        // The next wave is scheduled 0.5 s after release, and only on release.
+        if (!vlr)
+
+        {
+
+            Invoke("CT_Ordas", 0.5f);
+
+        }
 
     }
 

@@ -115,6 +115,9 @@ public class SpecialTests : SceneTest
 		var idle = Level.Enemy(new Vector3(6, 0, 0), 0, "Inimigo2");
 		var adv = Level.Adv<MachadoSrc>("Machado", new Vector3(4, 0, 0));
 		var advIdle = Level.Adv<ProtegidoSrc>("Protegido", new Vector3(7, 0, 0));
+		var advQuick = Level.Adv<FaquistaSrc>("Faquista", new Vector3(8, 0, 0));
+		advQuick.GetComponent<NavMeshAgent>().speed = 3f;
+		float idleSpeed = idle.GetComponent<NavMeshAgent>().speed;
 		Host.Run(8f);
 		engaged.EnableAI(null);
 		adv.EnableAI(null);
@@ -157,6 +160,9 @@ public class SpecialTests : SceneTest
 		Assert.True(adv == null);  // engaged: 100 off during the special, dead and removed
 		Assert.True(advIdle.model.activeSelf);
 		Assert.Equal(100f, advIdle.health);
+		// Each frozen one gets back its own speed.
+		Assert.Equal((2f, 3f), (advIdle.GetComponent<NavMeshAgent>().speed, advQuick.GetComponent<NavMeshAgent>().speed));
+		Assert.Equal(idleSpeed, idle.GetComponent<NavMeshAgent>().speed);
 		Assert.True(s.Menu.hudp1.activeSelf);
 		Assert.True(s.Game.control1.activeSelf);
 		Assert.True(s.Hud.btnPause.activeSelf);
