@@ -56,9 +56,9 @@ public class CamMoveSrc : MonoBehaviour
             {
                 hSeta.transform.rotation = Quaternion.Euler(0, 0, 180);
                 if (direcZ == TDirecZ.UP)
-                    hSeta.transform.rotation = Quaternion.Euler(0, 0, 125);
+                    hSeta.transform.rotation = Quaternion.Euler(0, 0, 135);
                 if (direcZ == TDirecZ.DOWN)
-                    hSeta.transform.rotation = Quaternion.Euler(0, 0, -125);
+                    hSeta.transform.rotation = Quaternion.Euler(0, 0, -135);
             }
 
             // Pure vertical directions are applied only when X is neither LEFT nor RIGHT, so they

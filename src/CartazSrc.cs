@@ -11,17 +11,23 @@ public class CartazSrc : MonoBehaviour
 	public Sprite sprite;
 	public Text nome, recompensa;
 	private Vector3 ps;
+	private Vector3 orig;
 	public int expand = 0;
 
     void Start () {
         
     }
 
+	void Awake ()
+	{
+		orig = transform.localScale;
+	}
+
 	void OnEnable () 
 	{
-		// Remembers the scale from the scene as the grow target; Expand2 overwrites it, so it is
-		// re-read on every enable.
-		ps = transform.localScale;
+		// The grow target is the scale from the scene, taken in Awake: Expand2 overwrites ps, and
+		// a cycle leaves the poster shrunk, so neither is read again.
+		ps = orig;
 		transform.localScale = new Vector3 (0,0,0);
 		expand = 1;
 		Invoke ("Expand2", 2);

@@ -39,8 +39,8 @@ public class OvelhaSrc : MonoBehaviour
 		if (ok)
 		{
 			// remainingDistance can read 0 before a path is computed, which would count as
-			// arrival.
-			if (nav.remainingDistance <= nav.stoppingDistance)
+			// arrival, so it is read only once the path is there.
+			if (!nav.pathPending && nav.remainingDistance <= nav.stoppingDistance)
 			{
 				// Destroys the parent, so this object must sit under a container object.
 				Destroy(transform.parent.gameObject);

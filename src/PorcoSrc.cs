@@ -45,8 +45,8 @@ public class PorcoSrc : MonoBehaviour
 		if (ok)
 		{
 			// On arrival it snaps to ponto's pose and turns the agent off, so this block runs only
-			// once.
-			if (nav.enabled && nav.remainingDistance <= nav.stoppingDistance)
+			// once. remainingDistance is read only once the path is there; before, it can read 0.
+			if (nav.enabled && !nav.pathPending && nav.remainingDistance <= nav.stoppingDistance)
 			{
 				anim.CrossFade("Pig_001_Idle");
 				transform.rotation = ponto.transform.rotation;

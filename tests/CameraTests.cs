@@ -372,7 +372,7 @@ public class CameraTests : SceneTest
 		var turns = new (TDirecX x, TDirecZ z, float angle)[]
 		{
 			(TDirecX.LEFT, TDirecZ.UP, 45), (TDirecX.LEFT, TDirecZ.DOWN, -45), (TDirecX.LEFT, TDirecZ.FREE, 0),
-			(TDirecX.RIGHT, TDirecZ.UP, 125), (TDirecX.RIGHT, TDirecZ.DOWN, -125), (TDirecX.FREE, TDirecZ.DOWN, -90),
+			(TDirecX.RIGHT, TDirecZ.UP, 135), (TDirecX.RIGHT, TDirecZ.DOWN, -135), (TDirecX.FREE, TDirecZ.DOWN, -90),
 			(TDirecX.CLAMP, TDirecZ.CLAMP, 0),
 		};
 		for (int i = 0; i < turns.Length; i++)

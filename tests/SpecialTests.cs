@@ -261,6 +261,10 @@ public class SpecialTests : SceneTest
 		Assert.Equal("Reward $ 800", results.reward.text);
 		Assert.True(results.plrs1.activeSelf);                       // one player's panel
 		Assert.Equal(pontos + 800, PlayerPrefs.GetInt("P1_1_B_POINTS"));
+
+		poster.gameObject.SetActive(true);                           // as the next boss's intro shows it again
+		Host.Run(1.5f);
+		Assert.True(poster.transform.localScale.x > 0.9f);          // it grows back to its scene scale
 		Assert.Empty(Host.Errors);
 	}
 

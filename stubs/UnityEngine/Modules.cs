@@ -109,6 +109,8 @@ namespace UnityEngine.AI
 
 		Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
 		public float remainingDistance => hasPath ? Flat(target - transform.position).magnitude : 0f;
+		/// <summary>Paths are computed at once, so none is ever pending.</summary>
+		public bool pathPending => false;
 
 		/// <summary>Moves toward the destination at speed, standing baseOffset over the ground, until stoppingDistance.</summary>
 		internal void Tick(float dt)
